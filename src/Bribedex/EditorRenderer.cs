@@ -1,0 +1,16 @@
+using UnityEngine;
+
+namespace Bribedex {
+public class EditorRenderer : MonoBehaviour {
+
+    // Use this for initialization
+    void Start() {
+
+    }
+
+    // Update is called once per frame
+    void Update() {
+
+    }
+}
+}

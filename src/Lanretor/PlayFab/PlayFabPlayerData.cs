@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Lanretor.PlayFab
+{
+    public class PlayFabPlayerData : MonoBehaviour 
+    {
+        public void Awake()
+        {
+
+            
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class PlayFabPlayerDataField : MonoBehaviour
+{
+    public void Awake()
+    {
+
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+[System.Serializable]
+public class RandomCoinShopItem : ShopItem
+{
+	public Vector2 coinRange;
+
+	public int GetCoins {
+		get {
+			int coins = Random.Range ((int)coinRange.x, (int)coinRange.y);
+			return coins;
+		}
+	}
+}

@@ -1,0 +1,73 @@
+using UnityEngine;
+
+public class SettingsModalGroup : ModalGroup 
+{
+    public SettingsModal settingsModal;
+    public RemoveAdsModal removeAdsModal;
+    public LanguageModal languageModal;
+    public BaseModal confirmationModal;
+
+	// Use this for initialization
+	void Start () 
+    {
+        settingsModal.OnShow += OnSettingsModalShow;
+        settingsModal.OnClose += OnSettingsModalClose;
+
+        removeAdsModal.OnShow += OnRemoveAdsModalShow;
+        removeAdsModal.OnClose += OnRemoveAdsModalClose;
+
+        languageModal.OnShow += OnLangaugeModalShow;
+        languageModal.OnClose += OnLangaugeModalClose;
+
+        confirmationModal.OnShow += OnConfirmationModalShow;
+        confirmationModal.OnClose += OnConfirmationModalClose;
+	}
+
+    private void OnConfirmationModalShow()
+    {
+        QueueModal(confirmationModal);
+    }
+
+    private void OnConfirmationModalClose()
+    {
+        DequeueModal();
+    }
+
+    private void OnSettingsModalShow()
+    {
+        QueueModal(settingsModal);
+    }
+
+    private void OnSettingsModalClose()
+    {
+        DequeueModal();
+        Close();
+    }
+
+    private void OnRemoveAdsModalShow()
+    {
+        QueueModal(removeAdsModal);
+    }
+
+    private void OnRemoveAdsModalClose()
+    {
+        DequeueModal();
+        settingsModal.ToggleRestorePurchases();
+    }
+
+    private void OnLangaugeModalShow()
+    {
+        QueueModal(languageModal);
+    }
+
+    private void OnLangaugeModalClose()
+    {
+        DequeueModal();
+    }
+
+    public override void Show()
+    {
+        base.Show();
+        settingsModal.Show();
+    }
+}
