@@ -12,7 +12,7 @@ public abstract class Device {
     protected static List<AspectPair> aspectPairs = new List<AspectPair>() {
         new AspectPair(1.3333334f, 0.05f, 0.05f, AspectRatio._4x3),
         new AspectPair(1.775f, 0.075f, 0.075f, AspectRatio._16x9),
-        new AspectPair(1.5f, 0.05f, 0.05f, AspectRatio._4x3),
+        new AspectPair(1.5f, 0.05f, 0.05f, AspectRatio._3x2),
         new AspectPair(1.6f, 0.05f, 0.05f, AspectRatio._16x10)
     };
 

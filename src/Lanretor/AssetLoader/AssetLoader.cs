@@ -146,7 +146,7 @@ public class AssetLoader : MonoBehaviour {
     }
 	
 	public bool BundleIsLoaded(string bundleName) {
-		return bundleLoaderList.Contains(bundleName);
+		return bundleLoaderList.IsLoaded(bundleName);
 	}
 
     public IEnumerator Purge() {
