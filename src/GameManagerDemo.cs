@@ -9,7 +9,6 @@ using Lanretor.Monetization;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Facebook.Unity;
-using DG.Tweening;
 
 public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGiftDelegate {
 
@@ -209,12 +208,12 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 
             delegate (PlayFabMoreGamesManager m_lambda, System.Collections.Generic.List<PlayFabMoreGamesEntry> games) {
 
-				int counter = 0;
+				int count = 0;
 
 				Print ("the count: " + games.Count);
 
 				foreach (PlayFabMoreGamesEntry game in games) {
-	                counter ++;
+	                int counter = ++count;
                     Print("The game: " + game.name);
 					SingletonBehaviour<PlayFabMoreGamesManager>.Instance.FetchIcon (game, delegate(PlayFabMoreGamesManager m_lambda2, Texture2D texture) {
 						if (counter == 1) {

@@ -1,5 +1,6 @@
 // Stands in for the Facebook SDK for Unity (Facebook.Unity): FB, AccessToken and the result types the game uses.
-// One user may be logged in on the device; FB.API answers a user's picture from data the host sets (FB.Users, stand-in only).
+// One user may be logged in on the device; FB.API answers a user's picture, friends and invitable friends from data the host
+// sets (FB.Users, stand-in only); the host may make the next login dialog end cancelled or with an error.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,16 +51,19 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        /// <summary>Stand-in only: a Facebook user the host knows of (name, profile picture as PNG bytes).</summary>
-        public class User { public string Id, Name; public byte[] Picture; }
+        /// <summary>Stand-in only: a Facebook user the host knows of (name, profile picture as PNG bytes or a URL, ids of friends and invitable friends).</summary>
+        public class User { public string Id, Name, PictureURL; public byte[] Picture; public List<string> Friends = new List<string>(), InvitableFriends = new List<string>(); }
         /// <summary>Stand-in only: Facebook's users by id.</summary>
         public static readonly Dictionary<string, User> Users = new Dictionary<string, User>();
+        /// <summary>Stand-in only: the next login dialog is cancelled by the user, or ends with this error.</summary>
+        public static bool CancelNextLogIn;
+        public static string NextLogInError;
         static readonly Dictionary<string, string> _tokens = new Dictionary<string, string>();
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
-        static FB() { Engine.Resetting += () => { Users.Clear(); _tokens.Clear(); IsInitialized = false; AccessToken.CurrentAccessToken = null; }; }
+        static FB() { Engine.Resetting += () => { Users.Clear(); _tokens.Clear(); IsInitialized = false; AccessToken.CurrentAccessToken = null; CancelNextLogIn = false; NextLogInError = null; }; }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null)
         {
@@ -82,6 +86,12 @@ namespace Facebook.Unity
         {
             Engine.NextFrame(() =>
             {
+                if (CancelNextLogIn || NextLogInError != null)
+                {
+                    callback?.Invoke(new Result { Cancelled = CancelNextLogIn, Error = NextLogInError });
+                    CancelNextLogIn = false; NextLogInError = null;
+                    return;
+                }
                 AccessToken current = AccessToken.CurrentAccessToken;
                 string id = current?.UserId ?? "10" + (Users.Count + 1).ToString("D13");
                 AccessToken token = LogInUser(id, NameOf(id) ?? "Player " + id, (current?.Permissions ?? new string[0]).Union(permissions).ToArray());
@@ -90,9 +100,15 @@ namespace Facebook.Unity
         }
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) { LogIn(permissions ?? new string[0], callback); }
         public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) { LogIn(permissions ?? new string[0], callback); }
-        public static void LogOut() { AccessToken.CurrentAccessToken = null; }
+        public static void LogOut() { Engine.NextFrame(() => AccessToken.CurrentAccessToken = null); }
 
-        /// <summary>Answers "/{id}/picture" (the user's picture; "me" is the logged-in user); other queries end with an error.</summary>
+        static Dictionary<string, object> Graph(User u)
+        {
+            var data = new Dictionary<string, object> { { "id", u.Id }, { "name", u.Name } };
+            if (u.PictureURL != null) data["picture"] = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", u.PictureURL } } } };
+            return data;
+        }
+        /// <summary>Answers "/{id}/picture", "/{id}/friends" and "/{id}/invitable_friends" ("me" is the logged-in user); other queries end with an error.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
             Engine.NextFrame(() =>
@@ -106,6 +122,8 @@ namespace Facebook.Unity
                     result.Texture = new Texture2D(8, 8);
                     result.Texture.LoadImage(user.Picture);
                 }
+                else if (parts.Length == 2 && (parts[1] == "friends" || parts[1] == "invitable_friends") && id != null && Users.TryGetValue(id, out user))
+                    result.ResultDictionary["data"] = (parts[1] == "friends" ? user.Friends : user.InvitableFriends).Select(f => (object)Graph(Users[f])).ToList();
                 else result.Error = "Unsupported get request: " + query;
                 callback?.Invoke(result);
             });
