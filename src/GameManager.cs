@@ -113,6 +113,12 @@ public class GameManager : BaseBehaviour
         Grid.soundManager.Initialize();
     }
 
+    void Update(){
+        if(Input.GetKeyDown(KeyCode.Escape)){
+            EventManager.Instance.TriggerEvent(new OnBackPressedEvent());
+        }
+    }
+
     void OnApplicationPause(bool pauseStatus){
         if(pauseStatus){
             SaveData(true);

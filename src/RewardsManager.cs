@@ -124,7 +124,7 @@ public class RewardsManager : MonoBehaviour
 
         GameRewardData coinReward = GetCoinReward();
 
-        if (rewardType == RewardType.Init)
+        if (rewardType == RewardType.Initial_Reward)
             rewardData.AddGameReward(coinReward, initialCoinReward);
         else if (rewardType == RewardType.FB_Login)
             rewardData.AddGameReward(coinReward, fbLoginReward);

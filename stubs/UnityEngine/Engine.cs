@@ -297,7 +297,7 @@ namespace UnityEngine
         static void Broadcast(string name, object arg = null)
         {
             foreach (MonoBehaviour mb in _behaviours.ToList())
-                if (!mb.destroyed && mb.awoken && mb.isActiveAndEnabled && (mb.started || name.StartsWith("OnApplication")))
+                if (!mb.destroyed && mb.awoken && mb.isActiveAndEnabled && (mb.started || name.StartsWith("OnApplication") || name == "OnLevelWasLoaded"))
                     CallMessage(mb, name, arg, name.StartsWith("OnApplication"));
         }
         internal static void Report(Exception e)
@@ -394,6 +394,7 @@ namespace UnityEngine
             try { Build(_sceneBuilders[name]); }
             finally { _loadingScene = previous; }
             SceneManager.RaiseLoaded(new Scene(s), mode);
+            if (mode == LoadSceneMode.Single) Broadcast("OnLevelWasLoaded", new Scene(s).buildIndex); // the legacy message, after a single load
             return new Scene(s);
         }
         internal static void UnloadNow(SceneData s)

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Holds the cloud save's place on the preload scene; the PlayFab sync manager does the syncing
+public class CloudSyncManager : MonoBehaviour
+{
+}

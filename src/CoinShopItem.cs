@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+[System.Serializable]
+public class CoinShopItem : ShopItem
+{
+	public int noOfCoins;
+}

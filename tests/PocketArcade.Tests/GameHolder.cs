@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using Lanretor.Config;
+using Lanretor.Data;
+using Lanretor.Monetization;
+using Lanretor.Network;
+using Lanretor.PlayFab;
+using Lanretor.Social;
+using Lanretor.Util;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace PocketArcade.Tests
+{
+    /// <summary>The preload scene's _holder as the game's scenes have it: every component Grid looks up and the Lanretor
+    /// managers, with the fields a scene sets. Tests add their own objects in the same build through <c>more</c>.</summary>
+    public class GameHolder
+    {
+        public GameObject go;
+        public InitialRewardModal initialModal;
+        public RewardModal rewardModal;
+        public GameRewardList rewards;
+        public T Get<T>() where T : Component { return go.GetComponent<T>(); }
+        public PlayerData Save { get { return AccountManager.Instance.SaveData; } }
+
+        public static T Child<T>(GameObject parent, string name = null) where T : Component
+        {
+            var child = new GameObject(name ?? typeof(T).Name);
+            child.transform.SetParent(parent.transform);
+            return child.AddComponent<T>();
+        }
+
+        /// <summary>A hidden modal (zero scale) under its group.</summary>
+        public static T Modal<T>(Component group) where T : BaseModal
+        {
+            T modal = Child<T>(group.gameObject);
+            modal.transform.localScale = Vector3.zero;
+            return modal;
+        }
+
+        public static bool Shown(BaseModal modal) { return modal.transform.localScale == Vector3.one; }
+
+        /// <summary>A modal group on its own canvas, listed in the ModalManager.</summary>
+        public G Group<G>(ModalGroupType type, int sortingOrder = 10) where G : ModalGroup
+        {
+            G group = Child<G>(go);
+            group.groupType = type;
+            group.modalCanvas = group.gameObject.AddComponent<Canvas>();
+            group.modalCanvas.sortingOrder = sortingOrder;
+            Get<ModalManager>().modalGroupList.Add(group);
+            return group;
+        }
+
+        public static GameRewardData Reward<T>(string key, Action<T> setup = null) where T : GameRewardData
+        {
+            T reward = ScriptableObject.CreateInstance<T>();
+            reward.key = key; reward.rewardName = key;
+            setup?.Invoke(reward);
+            return reward;
+        }
+
+        /// <summary>Builds the holder (Awake and OnEnable after <c>more</c>), re-runs Grid's lookup, and with <c>boot</c> runs until the save data is ready.</summary>
+        public static GameHolder Build(Action<GameHolder> more = null, bool boot = true)
+        {
+            var h = new GameHolder();
+            Engine.Build(() =>
+            {
+                GameObject g = h.go = new GameObject("_holder");
+                g.AddComponent<EventManager>();
+                g.AddComponent<Managers>();
+                foreach (Type t in new[] { typeof(FacebookManager), typeof(SharedConfiguration), typeof(NetworkManager), typeof(PurchaseManager), typeof(DataManager),
+                    typeof(PlayFabManager), typeof(PlayFabSyncManager), typeof(AccountManager), typeof(PA_AdManager), typeof(InitialRewardManager), typeof(DailyRewardManager),
+                    typeof(CloudSyncManager), typeof(GrantPermissionManager), typeof(PrizeManager), typeof(RewardHandler), typeof(CoinManager), typeof(PowerupManager),
+                    typeof(LeaderboardReporter), typeof(GameCenterController), typeof(SocialRewardManager), typeof(ReviewHandler), typeof(TimeTracker), typeof(PiggyBankTimer),
+                    typeof(LocalNotificationManager), typeof(ModalManager) })
+                    g.AddComponent(t);
+                g.GetComponent<PlayFabManager>().logInOnStart = boot;
+                g.GetComponent<ModalManager>().modalGroupList = new List<ModalGroup>();
+                g.AddComponent<Spinner>().spinnerCanvas = Child<Canvas>(g, "SpinnerCanvas").gameObject;
+                g.AddComponent<LanguageController>().confirmationDescription = Child<Text>(g);
+                g.AddComponent<AchievementReporter>().achievements = new List<Achievement>();
+
+                h.rewards = ScriptableObject.CreateInstance<GameRewardList>();
+                h.rewards.rewardList = new List<GameRewardData> { Reward<GameRewardData>("coins"), Reward<RandomGameRewardData>("coins_random", r => r.range = new Vector2(5, 9)) };
+                h.rewards.powerupRewardList = new List<PowerupRewardData>();
+                foreach (PowerupType p in Enum.GetValues(typeof(PowerupType)))
+                    h.rewards.powerupRewardList.Add((PowerupRewardData)Reward<PowerupRewardData>(p.ToString(), r => r.powerupType = p));
+                h.rewards.chestRewardList = new List<ChestRewardData> { (ChestRewardData)Reward<ChestRewardData>("chest_small", r => { r.noOfCoins = 50; r.noOfPowerups = 2; }) };
+                h.rewards.membershipRewardList = new List<MembershipRewardData>();
+                h.rewards.bundleRewardList = new List<BundleRewardData>();
+                g.AddComponent<RewardsManager>().gameRewardList = h.rewards;
+                g.GetComponent<RewardsManager>().promoHandler = g.GetComponent<SocialRewardManager>();
+
+                var shop = g.AddComponent<ShopManager>();
+                shop.shopItemData = ScriptableObject.CreateInstance<ShopItemListData>();
+                shop.shopItemData.shopItemList = new List<ShopItem>();
+                shop.shopData = ScriptableObject.CreateInstance<ShopRowData>();
+                shop.shopData.tabs = new List<ShopTab> { new ShopTab { groups = new List<ShopGroup> { new ShopGroup { rows = new List<ShopRow>() } } } };
+                shop.shopBundles = new List<ShopBundle>();
+
+                var game = g.AddComponent<GameManager>();
+                game.gameSceneList = new List<GameScene> { new GameScene { key = "gs_main_menu", sceneName = "_MainMenu" }, new GameScene { key = "gs_shop", sceneName = "_Shop" } };
+                game.gameMusicList = new List<GameMusic>();
+                var sound = g.AddComponent<SoundManager>();
+                sound.bgmSource = Child<AudioSource>(g, "BGM");
+                sound.sfxSource = Child<AudioSource>(g, "SFX");
+                sound.sounds = new List<GameSound>();
+
+                var initialGroup = h.Group<InitialRewardModalGroup>(ModalGroupType.InitialReward);
+                var initial = h.initialModal = initialGroup.initialRewardModal = Modal<InitialRewardModal>(initialGroup);
+                initial.particleRewarder = Child<ParticleRewarder>(initial.gameObject);
+                initial.descriptionHolder = Child<Text>(initial.gameObject, "Holder");
+                initial.descriptionText = Child<Text>(initial.gameObject, "Description");
+                initial.localizer = initial.descriptionHolder.gameObject.AddComponent<Localizer>();
+                initial.localizer.key = "initial_reward_desc";
+                initial.localizer.text = initial.descriptionHolder;
+                var rewardGroup = Child<RewardModalGroup>(g);
+                var reward = h.rewardModal = rewardGroup.rewardModal = Modal<RewardModal>(rewardGroup);
+                reward.rewardName = Child<Text>(reward.gameObject, "Name");
+                reward.rewardAmount = Child<Text>(reward.gameObject, "Amount");
+                reward.watchAdGroup = new GameObject("WatchAd");
+
+                more?.Invoke(h);
+                // Grid's static constructor runs once per process: look its components up again on this holder, as it does
+                foreach (var f in typeof(GameManager).Assembly.GetType("Grid").GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public))
+                    f.SetValue(null, g.GetComponent(f.FieldType.Name));
+            });
+            if (boot) Assert.True(Engine.RunUntil(() => AccountManager.Instance.IsInitialized, 5f));
+            else Engine.Step();
+            return h;
+        }
+    }
+}
