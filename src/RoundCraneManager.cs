@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
 using Lanretor;
-using Lanretor.Puzzle;
 using Lanretor.Util;
 using UnityEngine;
 using UnityEngine.Events;

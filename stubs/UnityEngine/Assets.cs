@@ -24,10 +24,13 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; }
         public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; shader = source.shader; }
         internal Material() { }
-        public void SetColor(string name, Color value) { if (name == "_Color") color = value; }
-        public Color GetColor(string name) { return color; }
-        public void EnableKeyword(string keyword) { }
-        public void DisableKeyword(string keyword) { }
+        private readonly Dictionary<string, Color> _colors = new Dictionary<string, Color>();
+        private readonly HashSet<string> _keywords = new HashSet<string>();
+        public void SetColor(string name, Color value) { if (name == "_Color") color = value; else _colors[name] = value; }
+        public Color GetColor(string name) { return name != "_Color" && _colors.TryGetValue(name, out Color c) ? c : color; }
+        public void EnableKeyword(string keyword) { _keywords.Add(keyword); }
+        public void DisableKeyword(string keyword) { _keywords.Remove(keyword); }
+        public bool IsKeywordEnabled(string keyword) { return _keywords.Contains(keyword); }
     }
 
     public class Renderer : Component

@@ -14,6 +14,7 @@ namespace UnityEngine
         public static readonly float Epsilon = float.Epsilon;
 
         public static float Tan(float f) => (float)Math.Tan(f);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Abs(float f) => Math.Abs(f);
         public static float Round(float f) => (float)Math.Round(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
@@ -65,6 +66,7 @@ namespace UnityEngine
         public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
+        public static Color Lerp(Color a, Color b, float t) { t = Mathf.Clamp01(t); return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t); }
 
         public static bool operator ==(Color lhs, Color rhs)
         {
@@ -366,6 +368,9 @@ namespace UnityEngine
             names[5] = "UI";
             return names;
         }
+
+        /// <summary>Stand-in only: names a layer, as the project's tag manager would.</summary>
+        public static void SetLayerName(int layer, string layerName) { s_LayerNames[layer] = layerName; }
 
         public static int NameToLayer(string layerName)
         {
