@@ -40,11 +40,11 @@ public class BaseModal : ModalChild
         }
     }
 
-    // Takes the modal off the screen without raising OnClose
+    // Takes the modal off the screen without raising OnClose; OnHideAnimation follows, as at the end of the hide animation
     protected override void Hide()
     {
-        OnHideAnimation();
         transform.localScale = Vector3.zero;
+        OnHideAnimation();
     }
 
     // Hooks of the show and hide animations

@@ -2,10 +2,7 @@ using UnityEngine;
 using EnhancedUI.EnhancedScroller;
 using UnityEngine.UI;
 using Facebook.Unity;
-using Lanretor.Modal;
-using Vectrosity;
 using Lanretor.Util;
-using deniszykov.SecurityUtils;
 
 public class Shop : MonoBehaviour
 {

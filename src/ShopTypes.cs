@@ -16,6 +16,8 @@ public enum CostType
 
 public enum GameType
 {
+	HoopHero,
+	AlienWhack
 }
 
 public enum BundleType
