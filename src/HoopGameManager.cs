@@ -110,7 +110,7 @@ public class HoopGameManager : PAGameScene, IContinue
 	void OnGameOver()
 	{
         _isRunning = false;
-        Grid.leaderboardReporter.RecordScore("LEADERBOARD_ID_PLACEHOLDER");
+        Grid.leaderboardReporter.RecordScore(LeaderboardReporter.HH_Leaderboard);
         continueHandler.Show();
 	}
 
