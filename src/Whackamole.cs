@@ -8,11 +8,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Lanretor.Util;
-using Lanretor.Analytics;
-using Lanretor.AB;
 using Lanretor.Coin;
 using Lanretor.Recycler;
-using DG.Tweening;
 
 /*
     Notes: Poppers have Moles, Moles can be enemies or items

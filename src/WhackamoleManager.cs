@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-using Lanretor.Analytics;
 using Lanretor.Coin;
 using Lanretor.Util;
 
@@ -175,7 +174,7 @@ public class WhackamoleManager : PAGameScene, IContinue
         gamePanel.SetActive(true);
         
          // Record leaderboard score
-        Grid.leaderboardReporter.RecordScore("LEADERBOARD_ID");
+        Grid.leaderboardReporter.RecordScore(LeaderboardReporter.AW_Leaderboard);
         
         continueHandler.Show();
     }

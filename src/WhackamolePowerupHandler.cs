@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using Lanretor.Analytics;
 using Lanretor.Recycler;
 using Lanretor.Util;
 

@@ -130,6 +130,7 @@ namespace UnityEngine
                 bool moved;
                 try { moved = top.MoveNext(); }
                 catch (Exception e) { Stop(); Engine.Report(e); return; }
+                if (Done) return;
                 if (!moved) { Stack.Pop(); continue; }
                 object y = top.Current;
                 if (y is IEnumerator inner && !(y is CustomYieldInstruction)) { Stack.Push(inner); continue; }
