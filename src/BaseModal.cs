@@ -1,8 +1,11 @@
 using UnityEngine;
+using System.Collections;
 
 // A modal window: Show and Close it, Confirm or Cancel it; each raises its ModalChild event. A hidden modal has a zero scale.
 public class BaseModal : ModalChild
 {
+    private bool _closing;
+
     public override void Show()
     {
         transform.localScale = Vector3.one;
@@ -32,19 +35,28 @@ public class BaseModal : ModalChild
 
     public override void Close()
     {
+        _closing = true;
         Hide();
+    }
 
-        if(_onClose != null)
+    // Takes the modal off the screen; its hide animation ends on a later frame, and only a Close raises OnClose then
+    protected override void Hide()
+    {
+        StartCoroutine(HideAnimation());
+    }
+
+    private IEnumerator HideAnimation()
+    {
+        yield return null;
+        bool closing = _closing;
+        _closing = false;
+        transform.localScale = Vector3.zero;
+        OnHideAnimation();
+
+        if(closing && _onClose != null)
         {
             _onClose.Invoke();
         }
-    }
-
-    // Takes the modal off the screen without raising OnClose; OnHideAnimation follows, as at the end of the hide animation
-    protected override void Hide()
-    {
-        transform.localScale = Vector3.zero;
-        OnHideAnimation();
     }
 
     // Hooks of the show and hide animations

@@ -71,7 +71,7 @@ public class InitialRewardModal : BaseModal
 
     private void OnRewardFinished()
     {
-        Hide();
+        Close();
     }
 
     protected override void OnShowAnimation()

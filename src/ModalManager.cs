@@ -33,7 +33,7 @@ public class ModalManager : MonoBehaviour
             return;
         }
 
-        int modalSortingOrder = modalGroupDict.Keys.Max();
+        int modalSortingOrder = modalGroupDict.Keys.Where(order => modalGroupDict[order].Count > 0).DefaultIfEmpty().Max();
 
         if(modalGroupDict.ContainsKey(modalSortingOrder))
         {

@@ -26,6 +26,7 @@ public class PurchaseSuccessModal : RewardModal
 
     public override void Confirm()
     {
+        base.Confirm();
         ShowReward();
     }
 

@@ -73,7 +73,7 @@ public class RewardHandler : MonoBehaviour
     public void SetModal(RewardModal rewardModal)
     {
         _rewardModal = rewardModal;
-        _rewardModal.OnClose += OnCloseReward;
+        _rewardModal.OnClose += ShowRewards;
         _rewardModal.OnConfirm += OnConfirmReward;
     }
 
@@ -83,13 +83,8 @@ public class RewardHandler : MonoBehaviour
         {
             Grid.rewardsManager.AwardRewards(_rewardData);
         }
-    }
 
-    // The shown reward is done (a PurchaseSuccessModal closes without confirming): show the next
-    private void OnCloseReward()
-    {
         _rewardsIndex++;
-        ShowRewards();
     }
 
     public void SetMultiplier(int rewardMultiplier)

@@ -29,7 +29,7 @@ namespace PocketArcade.Tests
             h.initialModal.Confirm();
             Engine.Run(2f);
             Assert.Equal(150, h.Get<CoinManager>().Coins);
-            Assert.False(GameHolder.Shown(h.initialModal));
+            Assert.False(GameHolder.Shown(h.initialModal) || h.Get<ModalManager>().IsShowingModal()); // its group closed too
             Assert.Equal(RewardState.Claimed, h.Save.GetGameReward(RewardType.Initial_Reward));
         }
 

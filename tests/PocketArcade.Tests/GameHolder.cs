@@ -41,6 +41,9 @@ namespace PocketArcade.Tests
 
         public static bool Shown(BaseModal modal) { return modal.transform.localScale == Vector3.one; }
 
+        /// <summary>One press of the back key, then its release.</summary>
+        public static void Back() { Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); Engine.Step(); }
+
         /// <summary>A modal group on its own canvas, listed in the ModalManager.</summary>
         public G Group<G>(ModalGroupType type, int sortingOrder = 10) where G : ModalGroup
         {

@@ -396,7 +396,10 @@ namespace PocketArcade.Tests
             bool exited = false, changing = false;
             EventManager.Instance.AddListener<OnExitGameMachineEvent>(e => exited = true);
             EventManager.Instance.AddListener<OnChangeSceneStartEvent>(e => changing = true);
-            s.game.BackToMenu();
+            s.h.Get<ModalManager>().ShowModal(ModalGroupType.NoCoinsWarning);
+            GameHolder.Back(); // the press that closes the warning leaves the machine
+            Assert.False(GameHolder.Shown(s.noCoins) || exited);
+            GameHolder.Back();
             Assert.True(exited && changing);
             Assert.Equal(-9.81f, Physics.gravity.y);
             Assert.Contains(Analytics.Events, e => e.name == "event_machine_use");

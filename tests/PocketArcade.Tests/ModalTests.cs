@@ -9,8 +9,6 @@ namespace PocketArcade.Tests
     /// <summary>Issue 5, jobs 7, 9 and 11: the modal manager, groups and modals, the review nag and the permission request.</summary>
     public class ModalTests : EngineTest
     {
-        static void Back() { Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); Engine.Step(); }
-
         [Fact]
         public void ShowModal_QueuesGroupsPerCanvasOrder_AndTheBackKeyClosesTheTopGroupThenShowsTheNext()
         {
@@ -25,21 +23,29 @@ namespace PocketArcade.Tests
                 container = GameHolder.Child<ModalContainer>(more.go);
                 container.blocker = new GameObject("Blocker");
                 container.baseModal = GameHolder.Modal<NoCoinsWarningModal>(container);
+                var permission = more.Group<GrantPermissionModalGroup>(ModalGroupType.GrantPermission, 20);
+                permission.grantPermissionInfoModal = GameHolder.Modal<GrantPermissionInfoModal>(permission);
             });
             var modals = h.Get<ModalManager>();
             modals.ShowModal(ModalGroupType.InitialReward);
             modals.ShowModal(ModalGroupType.NoCoinsWarning);
             Assert.True(GameHolder.Shown(h.initialModal) && !GameHolder.Shown(noCoins) && modals.IsShowingModal());
 
-            Back();
+            GameHolder.Back();
             Assert.False(GameHolder.Shown(h.initialModal));
             Assert.True(GameHolder.Shown(noCoins) && modals.GetComponentInChildren<NoCoinsWarningModalGroup>().coinPanel.activeSelf);
-            Back();
+            GameHolder.Back();
             Assert.False(GameHolder.Shown(noCoins) || modals.IsShowingModal());
+            modals.ShowModal(ModalGroupType.GrantPermission); // a higher order shown and closed: the back key still reaches order 10
+            GameHolder.Back();
+            modals.ShowModal(ModalGroupType.InitialReward);
+            GameHolder.Back();
+            Assert.False(GameHolder.Shown(h.initialModal) || modals.IsShowingModal());
 
             container.Show();
             Assert.True(container.blocker.activeSelf && GameHolder.Shown(container.baseModal));
             container.baseModal.Close();
+            Engine.Step();
             Assert.False(container.blocker.activeSelf || GameHolder.Shown(container.baseModal));
         }
 
@@ -65,6 +71,7 @@ namespace PocketArcade.Tests
             Assert.True(GameHolder.Shown(next));
             next.Confirm();
             next.Close();
+            Engine.Step();
             Assert.Equal(accept ? new[] { "market://details?id=com.example.gameapp" } : new string[0], Application.OpenedURLs);
             Assert.Equal("1.4", h.Save.ReviewedVersion);
             Assert.Equal(new[] { "event_show_review_nag", answer }, Analytics.Events.Select(e => e.name));
@@ -85,12 +92,14 @@ namespace PocketArcade.Tests
             NoodlePermissionGranter.CanShowDialog = false;
             permissions.RequestPermission();
             info.Confirm();
+            Engine.Step();
             Assert.Equal((false, 1, 1), (permissions.HasWritePermission(), NoodlePermissionGranter.SettingsOpened, finished));
 
             NoodlePermissionGranter.CanShowDialog = true;
             permissions.RequestPermission();
             Assert.True(GameHolder.Shown(info));
             info.Confirm();
+            Engine.Step();
             Assert.Equal((true, 2), (permissions.HasWritePermission(), finished));
             Assert.False(h.Get<ModalManager>().IsShowingModal());
         }

@@ -29,11 +29,12 @@ namespace PocketArcade.Tests
             Assert.Equal(1, Advertisement.Shown);
             Assert.False(h.rewardModal.watchAdGroup.activeSelf);
             h.rewardModal.Confirm();
+            Engine.Step();
             Assert.Equal("coins", h.rewardModal.rewardName.text);
             Assert.Equal("x100", h.rewardModal.rewardAmount.text);
             Assert.Equal(100, h.Get<CoinManager>().Coins);
             Assert.Equal(4, Enum.GetValues(typeof(PowerupType)).Cast<PowerupType>().Sum(p => h.Save.GetPowerUp(p)));
-            while (finished == null) h.rewardModal.Confirm();
+            while (finished == null) { h.rewardModal.Confirm(); Engine.Step(); }
             Assert.Equal(100, h.Get<CoinManager>().Coins);
         }
 

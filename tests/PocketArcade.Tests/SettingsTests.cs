@@ -63,6 +63,7 @@ namespace PocketArcade.Tests
             group.languageModal.Confirm();
             Assert.Equal((int)SupportedLanguages.Japanese, h.Save.LanguageSetting);
             group.settingsModal.Close();
+            Engine.Step();
             Assert.False(GameHolder.Shown(group.settingsModal));
         }
 

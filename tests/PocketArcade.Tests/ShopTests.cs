@@ -201,7 +201,10 @@ namespace PocketArcade.Tests
             OpenShop();
             Assert.True(game.IsShopLoaded && GameObject.Find("Shop") != null);
             h.Save.PiggyBankCoins = 7;
-            Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); Engine.Step();
+            shop.ShowItem(hoop);
+            GameHolder.Back(); // the press that closes the info modal leaves the shop
+            Assert.True(!Shown(info) && game.IsShopLoaded && unloaded == 0);
+            GameHolder.Back();
             Assert.True(!game.IsShopLoaded && GameObject.Find("Shop") == null && unloaded == 1);
             Assert.Equal(7, OnDisk.PiggyBankCoins);
 
@@ -326,6 +329,9 @@ namespace PocketArcade.Tests
             Assert.Empty(Cells<SpecialPromoCellView>()); // the shown list reloaded with no bundle
             Assert.Null(shop.shopData.tabs[0].groups[0].headerRow);
 
+            success.Close(); // a close shows the same reward again
+            Engine.Step();
+            Assert.Equal("coinsx100", success.rewardName.text + success.rewardAmount.text);
             var shownRewards = new List<string>();
             for (int i = 0; i < 5 && Shown(success); i++)
             {
@@ -442,6 +448,7 @@ namespace PocketArcade.Tests
             pinfo.BuyItem();
             Assert.True(Shown(noPowerup.purchasePowerupFailedModal));
             noPowerup.GoToShop();
+            Engine.Step();
             Assert.False(Shown(noPowerup.purchasePowerupFailedModal));
             Assert.True(Shown(pinfo));
             Engine.Run(0.3f);
