@@ -5,4 +5,9 @@ using UnityEngine;
 public class CoinShopItem : ShopItem
 {
 	public int noOfCoins;
+
+	public override string GetQtyString ()
+	{
+		return noOfCoins.ToString ();
+	}
 }

@@ -40,7 +40,7 @@ public class ShopItemInfoModal : BaseModal
 
     public virtual void BuyItem()
     {
-        if (Grid.shopManager.CanBuyItem(shopItem, 1))
+        if (Grid.shopManager.CanBuyItem(shopItem, shopItem.qty))
         {
             Grid.shopManager.BuyItem(shopItem, shopItem.qty);
         }

@@ -137,8 +137,12 @@ namespace PocketArcade.Tests
             Assert.Equal("", Active());
             Assert.Contains(Engine.Logs, l => l.EndsWith("No active promo sets found"));
             PlayFabTitle.ServerTime = PlayFabTitle.ServerTime.Value.AddDays(1);
-            Assert.Equal("p3", Active()); // next cycle: p1 is past its own limit, the next one after it is shown
-            Assert.Equal(new[] { "p1", "p3" }, handler.promoData.Single().items.Select(i => i.productID));
+            Assert.Equal("p2", Active()); // next cycle: p1 is past its own limit, the next one after it is shown
+            PlayFabTitle.ServerTime = PlayFabTitle.ServerTime.Value.AddDays(1);
+            Assert.Equal("p3", Active());
+            PlayFabTitle.ServerTime = PlayFabTitle.ServerTime.Value.AddDays(1);
+            Assert.Equal("p2", Active()); // p1 passed over
+            Assert.Equal(new[] { "p1", "p2", "p3" }, handler.promoData.Single().items.Select(i => i.productID));
             Assert.Equal(PromoItemType.Virtual, PlayFabPromoManager.Instance.availablePromoItemsDict["p2"].type);
         }
 

@@ -127,9 +127,11 @@ namespace PocketArcade.Tests
         {
             public PlayFabSyncResolution answer;
             public int cloudCoins = -1;
+            public DateTime cloudTime;
             public void ResolveConflict(PlayFabData local, PlayFabData cloud, Action<PlayFabSyncResolution> resolution)
             {
                 cloudCoins = ((PlayerData)cloud).Coins;
+                cloudTime = cloud.DataTimestamp;
                 resolution(answer);
             }
         }
@@ -147,9 +149,12 @@ namespace PocketArcade.Tests
             DataManager.Instance.Save(0, local);
             int synced = 0;
             sync.Synced += s => synced++;
+            var stamp = new DateTime(2020, 1, 2, 3, 4, 5);
+            pm.UpdateUserData(new Dictionary<string, string> { { "Coins", "0" } }, stamp.ToString(), "1", "5");
             pm.LogIn();
             Assert.True(Engine.RunUntil(() => synced == 1, 5f));
-            Assert.Equal(0, resolver.cloudCoins);
+            Assert.Equal((0, stamp), (resolver.cloudCoins, resolver.cloudTime)); // the cloud record's time, kept on disk when the cloud wins
+            Assert.Equal(expected == 0, DataManager.Instance.Load(0).DataTimestamp == stamp);
             Assert.Equal(expected, ((PlayerData)DataManager.Instance.Load(0)).Coins);
             Assert.Equal(expected.ToString(), PlayFabTitle.UserData(pm.PlayFabId)["Coins"]);
         }
@@ -182,6 +187,7 @@ namespace PocketArcade.Tests
             Set("_powerUps", new List<EncryptedInt> { new EncryptedInt(4), new EncryptedInt(6) });
             Set("_foodCraneItems", null);
             typeof(PlayFabData).GetField("_dataModelVersion", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(old, "1");
+            typeof(PlayFabData).GetField("_dataTimestamp", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(old, new DateTime(2021, 6, 1));
             Directory.CreateDirectory(Application.persistentDataPath);
             using (var file = File.Create(Application.persistentDataPath + "/SaveData0.dat")) new BinaryFormatter().Serialize(file, old);
 
@@ -190,6 +196,7 @@ namespace PocketArcade.Tests
             Assert.Equal(6, loaded.GetPowerUp((PowerupType)1));
             Assert.NotNull(loaded.FoodCraneItems);
             Assert.Equal("5", loaded.DataModelVersion);
+            Assert.Equal(new DateTime(2021, 6, 1), loaded.DataTimestamp); // the time it was saved with
         }
 
         // Job 4

@@ -230,7 +230,7 @@ namespace PocketArcade.Tests
             Assert.Equal(new[] { true, false }, grids.Select(g => g.GetComponentInChildren<PiggyBankShopItemCell>() != null)); // the SingleLeft row's coins
             var items = grids[1].GetComponentsInChildren<ShopItemCell>();
             Assert.Equal(new ShopItem[] { coins, random, chest }, items.Select(c => c.Item));
-            Assert.Equal(("Handful of Coins", "$0.99", "coins_small"), (items[0].nameText.text, items[0].priceText.text, items[0].itemSprite.sprite.name));
+            Assert.Equal(("Handful of Coins", "$0.99", "coins_small", "100"), (items[0].nameText.text, items[0].priceText.text, items[0].itemSprite.sprite.name, items[0].amountText.text));
 
             var powerup = Cells<PowerupCellView>()[0];
             Assert.Equal(("Big Hoop", "10", "4"), (powerup.itemName.text, powerup.itemPrice.text, powerup.powerupQty.text));
@@ -286,6 +286,13 @@ namespace PocketArcade.Tests
             h.Get<CoinManager>().AddCoin(5);
             info.BuyItem();
             Assert.Equal((0, 3), (Coins, Powerups));
+            hoop.qty = 3; // the coins are checked for all three
+            h.Get<CoinManager>().AddCoin(20);
+            info.BuyItem();
+            Assert.Equal((20, 3), (Coins, Powerups));
+            h.Get<CoinManager>().AddCoin(10);
+            info.BuyItem();
+            Assert.Equal((0, 6), (Coins, Powerups));
         }
 
         // Job 5: the billing stand-in answers unpaid

@@ -16,6 +16,8 @@ namespace Lanretor.PlayFab
 		private string _dataModelVersion;
 		private string _applicationVersion;
 		private DateTime _dataTimestamp;
+		[NonSerialized]
+		private bool _reading;
 
 		public string DataModelVersion {
 			get {
@@ -60,16 +62,28 @@ namespace Lanretor.PlayFab
 			_applicationVersion = Application.version;
 		}
 
-		// The loaded data is brought to the current data model by PostDeserialize
+		// The loaded data is brought to the current data model by PostDeserialize, keeping the time it was saved with
 		internal void Deserialized (string dataModelVersion)
 		{
+			_reading = true;
 			PostDeserialize();
+			_reading = false;
 			_dataModelVersion = dataModelVersion;
 		}
 
 		protected void NotifyPropertyChanged (string propertyName)
 		{
-			_dataTimestamp = DateTime.Now;
+			if (!_reading) {
+				_dataTimestamp = DateTime.Now;
+			}
+		}
+
+		// Takes in the cloud records keeping the time their Metadata carries
+		internal void Ingest (Dictionary<string, UserDataRecord> userData)
+		{
+			_reading = true;
+			IngestUserData(userData);
+			_reading = false;
 		}
 
 		public abstract Dictionary<string, string> GetUserData ();

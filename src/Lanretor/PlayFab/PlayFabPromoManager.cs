@@ -140,8 +140,10 @@ namespace Lanretor.PlayFab
 			}
 			else if (promoSet.sequenceMode == PromoSequenceMode.Sequential) {
 				for (int i = 0; i < count; i++) {
-					promoSet.lastShownIndex = (promoSet.lastShownIndex + 1) % items.Count;
-					promoSet.activeItems.Add(items[promoSet.lastShownIndex]);
+					do {
+						promoSet.lastShownIndex = (promoSet.lastShownIndex + 1) % promoSet.items.Count;
+					} while (!items.Contains(promoSet.items[promoSet.lastShownIndex]));
+					promoSet.activeItems.Add(promoSet.items[promoSet.lastShownIndex]);
 				}
 			}
 			else {

@@ -148,7 +148,7 @@ namespace Lanretor.PlayFab
 			}
 			else {
 				PlayFabData cloudData = (PlayFabData)Activator.CreateInstance(localData.GetType());
-				cloudData.IngestUserData(cloudUserData);
+				cloudData.Ingest(cloudUserData);
 				_delegate.ResolveConflict(localData, cloudData, (PlayFabSyncResolution resolution) => Resolve(resolution, cloudUserData));
 			}
 		}
@@ -158,7 +158,7 @@ namespace Lanretor.PlayFab
 			Print("Resolving sync conflict: " + resolution);
 
 			if (resolution == PlayFabSyncResolution.OverwriteLocalAndKeepCloud) {
-				SaveData.IngestUserData(cloudUserData);
+				SaveData.Ingest(cloudUserData);
 				dataManager.Save(saveDataSlot, SaveData);
 				FinishSync();
 			}
