@@ -16,6 +16,7 @@ public class CraneManager : PAGameScene
 
 	protected int prizesCollected;
 	private int coinsSpent;
+	private int coinsEarned;
 	private bool isPlaying;
 
 	void Start()
@@ -57,6 +58,11 @@ public class CraneManager : PAGameScene
 				machineItems.Add(item.GetComponent<CraneItem>());
 		}
 		return machineItems;
+	}
+
+	protected override int GetCoinsEarned()
+	{
+		return coinsEarned;
 	}
 
 	protected override int GetCoinsSpent()
@@ -138,7 +144,10 @@ public class CraneManager : PAGameScene
 		bool isDuplicate = SingletonBehaviour<AccountManager>.Instance.SaveData.HasCollectedPrize(item.key);
 		CollectPrize(item);
 		if(isDuplicate)
+		{
 			Grid.coinManager.AddCoin(Grid.rewardsManager.duplicatePrizeReward);
+			coinsEarned += Grid.rewardsManager.duplicatePrizeReward;
+		}
 
 		craneSpawner.items.Remove(item.gameObject);
 		Destroy(item.gameObject);

@@ -1,6 +1,10 @@
-// The machine a game scene runs (stored in save data as the last game played)
+// The machine a game scene runs (stored in save data as the last game played); 0 is left to the scenes that run none
 public enum GameMachine
 {
+	HoopHero = 1,
+	AlienWhack,
+	UFOCatcher,
+	OctoClaw
 }
 
 public enum ModalGroupType

@@ -42,6 +42,7 @@ public class HoopGameManager : PAGameScene, IContinue
     private int _multiplier = 1;
     bool _didLevelup = false;
     bool _isRunning;
+    bool _wasRunning;
 
     public StartPanel startPanel;
     public CoinPanel coinPanel;
@@ -507,7 +508,7 @@ public class HoopGameManager : PAGameScene, IContinue
     {
         modalGroup.OnCloseModalGroup -= NextAction;
 
-        if (!Grid.gameManager.IsShopLoaded)
+        if (_wasRunning && !Grid.gameManager.IsShopLoaded)
         {
             ContinueGame();
         }
@@ -515,6 +516,7 @@ public class HoopGameManager : PAGameScene, IContinue
     
     public void ShowNoPowerupsWarning (HoopPowerUp hoopPowerUp)
     {
+        _wasRunning = _isRunning;
         _isRunning = false;
         machine.PauseGame();
 
@@ -526,6 +528,7 @@ public class HoopGameManager : PAGameScene, IContinue
 
     public void ShowInsufficientCoinsWarning ()
     {
+        _wasRunning = _isRunning;
         _isRunning = false;
         machine.PauseGame();
 

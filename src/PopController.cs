@@ -51,16 +51,20 @@ public class PopController : MonoBehaviour
 	{
 		_hasPopped = false;
 		_isFloating = false;
+		List<Popper> returned = new List<Popper>();
 		foreach (Popper popper in _selectedPoppers.ToArray())
 		{
 			if (popper.IsPopped)
 			{
 				machine.OnBeforeReturnPopper(popper);
 				popper.Return();
-				machine.OnReturnPopper(popper);
+				returned.Add(popper);
 			}
 		}
-		StartCoroutine(AfterMove(machine.OnPopControllerReturn));
+		StartCoroutine(AfterMove(() => {
+			returned.ForEach(machine.OnReturnPopper);
+			machine.OnPopControllerReturn();
+		}));
 	}
 
 	public void ResetPoppers()

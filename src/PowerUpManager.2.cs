@@ -51,6 +51,7 @@ public class PowerUpManager : MonoBehaviour
             {
                 _onNoPowerup.Invoke(powerup);
             }
+            return;
         }
 
         if (_delegate != null && !_delegate.CanUsePowerup(powerup))

@@ -43,7 +43,7 @@ namespace PocketArcade.Tests
             LoadingScreen loading = null;
             var h = GameHolder.Build(more =>
             {
-                more.Get<GameManager>().gameSceneList.Add(new GameScene { key = "gs_hoop", sceneName = "_Hoop", gameMachine = (GameMachine)2 });
+                more.Get<GameManager>().gameSceneList.Add(new GameScene { key = "gs_hoop", sceneName = "_Hoop", gameMachine = GameMachine.HoopHero });
                 more.Get<GameManager>().gameMusicList.Add(new GameMusic { key = "gs_hoop", bgm = music });
                 loading = GameHolder.Child<LoadingScreen>(more.go);
                 loading.gameObject.AddComponent<AudioSource>();
@@ -63,7 +63,7 @@ namespace PocketArcade.Tests
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "_Hoop", 2f));
             Assert.True(loading.doorAnimator.GetBool("isDoorOpen"));
             Assert.Equal(music, Grid_Sound(h).BGM.clip);
-            Assert.Equal((GameMachine)2, game.LoadedGameScene.gameMachine);
+            Assert.Equal(GameMachine.HoopHero, game.LoadedGameScene.gameMachine);
 
             int unloaded = 0;
             game.OnUnloadShop += () => unloaded++;
@@ -88,7 +88,7 @@ namespace PocketArcade.Tests
         public void SaveData_SurvivesARestart_AndPauseSavesIt()
         {
             var h = GameHolder.Build();
-            h.Save.LastGamePlayed = 3;
+            h.Save.LastGamePlayed = (int)GameMachine.HoopHero;     // the first machine is not taken for the menus' scenes
             h.Get<CoinManager>().AddCoin(40);
             h.Get<PowerupManager>().AddPowerup(PowerupType.AW_ZeroGravity, 2);
             h.Get<PrizeManager>().CollectPrize("duck", "octo_claw");
@@ -100,11 +100,11 @@ namespace PocketArcade.Tests
             string root = Application.DataRoot;
             Engine.Reset();
             Application.DataRoot = root;
-            var game = GameHolder.Build(more => more.Get<GameManager>().gameSceneList.Add(new GameScene { key = "gs_crane", gameMachine = (GameMachine)3 }));
+            var game = GameHolder.Build(more => more.Get<GameManager>().gameSceneList.Add(new GameScene { key = "gs_hoop", gameMachine = GameMachine.HoopHero }));
             var s = game.Save;
             Assert.Equal((40, 2, 1, 9, false, 2), (game.Get<CoinManager>().Coins, s.GetPowerUp(PowerupType.AW_ZeroGravity), s.CollectedPrizes.Single().Qty, s.GetStat("HH_Max_Score"), s.IsMusicEnabled, s.BootCount));
             Assert.Equal(RewardState.Claimed, s.GetGameReward(RewardType.FB_Login));
-            Assert.Equal("gs_crane", game.Get<GameManager>().LoadedGameScene.key);
+            Assert.Equal("gs_hoop", game.Get<GameManager>().LoadedGameScene.key);
         }
 
         // Job 4

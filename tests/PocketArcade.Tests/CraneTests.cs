@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Analytics;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
@@ -45,7 +46,10 @@ namespace PocketArcade.Tests
             {
                 var group = more.Group<NoCoinsWarningModalGroup>(ModalGroupType.NoCoinsWarning);
                 group.noCoinsWarningModal = GameHolder.Modal<NoCoinsWarningModal>(group);
+                foreach (GameMachine m in new[] { GameMachine.UFOCatcher, GameMachine.OctoClaw })
+                    more.Get<GameManager>().gameSceneList.Add(new GameScene { key = m.ToString(), gameMachine = m });
             });
+            h.Get<GameManager>().LoadScene((octo ? GameMachine.OctoClaw : GameMachine.UFOCatcher).ToString());
             h.Get<CoinManager>().AddCoin(coins);
             save?.Invoke(h.Save);
             prefab = Engine.Prefab("duck", go => { go.layer = PrizeLayer; go.AddComponent<BoxCollider>(); go.AddComponent<CraneItem>().key = "duck"; }).GetComponent<CraneItem>();
@@ -220,6 +224,9 @@ namespace PocketArcade.Tests
             Engine.Step();
             Assert.Empty(manager.craneSpawner.items);
             Assert.True(items[0] == null && items[1] == null && claw != null);
+            manager.BackToMenu();
+            var use = Analytics.Events.Find(e => e.name == "event_machine_use").data;
+            Assert.Equal(("UFOCatcher", 5, (int)GameMachine.UFOCatcher), ((string)use["name"], (int)use["coins_earned"], h.Save.LastGamePlayed));
         }
 
         [Fact]

@@ -185,7 +185,9 @@ namespace PocketArcade.Tests
             s.game.StartGame();
             Engine.Run(3f);
             Assert.True(GameHolder.Shown(s.noCoins));
-            Assert.Equal((4, false, true), (s.Coins.Coins, s.machine.IsStarted, s.game.startBtn.activeSelf));
+            s.noCoins.Close();       // closing the warning starts nothing
+            Engine.Run(3f);
+            Assert.Equal((4, false, true, 0), (s.Coins.Coins, s.machine.IsStarted, s.game.startBtn.activeSelf, s.balls.balls.Count));
 
             s.Coins.AddCoin(6);
             s.game.StartGame();
@@ -341,9 +343,11 @@ namespace PocketArcade.Tests
             Assert.False(s.hoop.ringAnim.GetBool("bighoop"));
             Assert.False(s.powerups.IsPowerupActivated(PowerupType.HH_BigHoop));
 
+            int used = s.Save.GetStat("Powerup_Used");
             s.powerups.UsePowerup(s.Powerup(PowerupType.HH_BigHoop));
             Assert.True(GameHolder.Shown(s.noPowerups.powerupShopItemInfoModal));
             Assert.True(s.machine.IsPaused);
+            Assert.Equal((used, 1), (s.Save.GetStat("Powerup_Used"), s.Save.GetStat("HH_BigHoop_Used")));   // a refused use counts nothing
         }
 
         [Fact]
@@ -360,6 +364,9 @@ namespace PocketArcade.Tests
             s.game.continueHandler.Continue();       // 2 coins left, the continue costs 5
             Assert.True(GameHolder.Shown(s.noCoins));
             Assert.True(s.panel.gameObject.activeSelf);
+            s.noCoins.Close();                       // closing the warning neither replays nor reports again
+            Engine.Run(3.5f);
+            Assert.Equal((false, 1), (s.machine.IsStarted, Social.ReportedScores.Count));
             s.Coins.AddCoin(3);
             s.game.continueHandler.Continue();
             Assert.Equal((0, 1, false), (s.Coins.Coins, s.game.continueHandler.ContinueCount, s.panel.gameObject.activeSelf));

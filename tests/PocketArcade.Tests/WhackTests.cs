@@ -177,8 +177,11 @@ namespace PocketArcade.Tests
 
             Assert.True(Engine.RunUntil(() => rounds.Round == 2, 3f)); // the alien left goes back unhit
             Assert.Equal((1, 10, 1), (Lives, h.Save.GetStat("AW_Max_Score"), h.Save.GetStat("AW_Max_Level")));
+            Assert.True(Engine.RunUntil(() => Up.Count == 3, 1f));
+            Tap(Aliens[0]);                                            // the last round's points reach the leaderboard
             Assert.True(Engine.RunUntil(() => machine.IsStopped, 3f));
             Assert.Equal((0, 2, true), (Lives, h.Save.GetStat("AW_Max_Level"), game.continueHandler.continuePanel.activeSelf));
+            Assert.Equal((LeaderboardReporter.AW_Leaderboard, 20L), Social.ReportedScores.Last());
             Assert.Empty(Up);
         }
 
