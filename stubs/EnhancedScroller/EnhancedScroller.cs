@@ -15,8 +15,6 @@ namespace EnhancedUI.EnhancedScroller
 
     public class EnhancedScrollerCellView : MonoBehaviour
     {
-        public string cellIdentifier;
-        public int dataIndex;
         internal EnhancedScrollerCellView prefab;
     }
 
@@ -43,7 +41,6 @@ namespace EnhancedUI.EnhancedScroller
                 CellSizes.Add(Delegate.GetCellViewSize(this, i));
                 EnhancedScrollerCellView view = Delegate.GetCellView(this, i, i);
                 if (view == null) continue;
-                view.dataIndex = i;
                 _active.Add(view);
             }
         }

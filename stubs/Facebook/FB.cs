@@ -19,7 +19,7 @@ namespace Facebook.Unity
         bool Cancelled { get; }
         IDictionary<string, object> ResultDictionary { get; }
     }
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult { Texture2D Texture { get; } }
 
     class Result : ILoginResult, IGraphResult
@@ -27,7 +27,6 @@ namespace Facebook.Unity
         public string Error { get; set; }
         public bool Cancelled { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
-        public AccessToken AccessToken { get; set; }
         public Texture2D Texture { get; set; }
     }
 
@@ -95,7 +94,7 @@ namespace Facebook.Unity
                 AccessToken current = AccessToken.CurrentAccessToken;
                 string id = current?.UserId ?? "10" + (Users.Count + 1).ToString("D13");
                 AccessToken token = LogInUser(id, NameOf(id) ?? "Player " + id, (current?.Permissions ?? new string[0]).Union(permissions).ToArray());
-                callback?.Invoke(new Result { AccessToken = token });
+                callback?.Invoke(new Result());
             });
         }
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) { LogIn(permissions ?? new string[0], callback); }

@@ -40,11 +40,11 @@ namespace PlayFab.ClientModels
     public class AddGenericIDResult : PlayFabResultCommon { }
 
     public class UserFacebookInfo { public string FacebookId, FullName; }
-    public class UserAccountInfo { public string PlayFabId; public DateTime Created; public UserFacebookInfo FacebookInfo; }
+    public class UserAccountInfo { public UserFacebookInfo FacebookInfo; }
     public class GetAccountInfoRequest : PlayFabRequestCommon { public string PlayFabId; }
     public class GetAccountInfoResult : PlayFabResultCommon { public UserAccountInfo AccountInfo; }
 
-    public class UserDataRecord { public string Value; public DateTime LastUpdated; }
+    public class UserDataRecord { public string Value; }
     public class GetUserDataRequest : PlayFabRequestCommon { public string PlayFabId; public uint? IfChangedFromDataVersion; }
     public class GetUserDataResult : PlayFabResultCommon { public Dictionary<string, UserDataRecord> Data; public uint DataVersion; }
     public class UpdateUserDataRequest : PlayFabRequestCommon { public Dictionary<string, string> Data; }
@@ -54,7 +54,7 @@ namespace PlayFab.ClientModels
     public class GetFriendsListRequest : PlayFabRequestCommon { }
     public class GetFriendsListResult : PlayFabResultCommon { public List<FriendInfo> Friends; }
 
-    public class PlayerLeaderboardEntry { public string PlayFabId, DisplayName; public int Position, StatValue; }
+    public class PlayerLeaderboardEntry { public string PlayFabId; public int Position, StatValue; }
     public class GetLeaderboardRequest : PlayFabRequestCommon { public string StatisticName; public int StartPosition; public int? MaxResultsCount; }
     public class GetFriendLeaderboardRequest : GetLeaderboardRequest { public bool? IncludeFacebookFriends; }
     public class GetLeaderboardResult : PlayFabResultCommon { public List<PlayerLeaderboardEntry> Leaderboard; }
@@ -66,7 +66,7 @@ namespace PlayFab.ClientModels
     public class UpdatePlayerStatisticsRequest : PlayFabRequestCommon { public List<StatisticUpdate> Statistics; }
     public class UpdatePlayerStatisticsResult : PlayFabResultCommon { }
 
-    public class TitleNewsItem { public string NewsId, Title, Body; public DateTime Timestamp; }
+    public class TitleNewsItem { public string Title, Body; public DateTime Timestamp; }
     public class GetTitleNewsRequest : PlayFabRequestCommon { public int? Count; }
     public class GetTitleNewsResult : PlayFabResultCommon { public List<TitleNewsItem> News; }
     public class GetTimeRequest : PlayFabRequestCommon { }

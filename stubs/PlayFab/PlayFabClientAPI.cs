@@ -32,7 +32,6 @@ namespace PlayFab
         internal class Account
         {
             public string PlayFabId, FacebookId;
-            public DateTime Created;
             public readonly HashSet<string> DeviceIds = new HashSet<string>(), Friends = new HashSet<string>();
             public readonly Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
             public uint DataVersion;
@@ -57,7 +56,7 @@ namespace PlayFab
 
         internal static Account NewAccount()
         {
-            var a = new Account { PlayFabId = (0x1000 + Accounts.Count).ToString("X8"), Created = Now };
+            var a = new Account { PlayFabId = (0x1000 + Accounts.Count).ToString("X8") };
             Accounts.Add(a);
             return a;
         }
@@ -67,7 +66,6 @@ namespace PlayFab
         public static void AddFriend(string playFabId, string friendPlayFabId) { Find(playFabId).Friends.Add(friendPlayFabId); }
         /// <summary>The user data a player's account holds on the server.</summary>
         public static Dictionary<string, string> UserData(string playFabId) { return Find(playFabId).Data.ToDictionary(p => p.Key, p => p.Value.Value); }
-        public static uint DataVersion(string playFabId) { return Find(playFabId).DataVersion; }
         public static bool HasDevice(string playFabId, string deviceId) { return Find(playFabId).DeviceIds.Contains(deviceId); }
         internal static Account Find(string playFabId) { return Accounts.FirstOrDefault(a => a.PlayFabId == playFabId); }
     }
@@ -179,7 +177,7 @@ namespace PlayFab
                 PlayFabTitle.Account a = request.PlayFabId == null ? Player : PlayFabTitle.Find(request.PlayFabId);
                 PlayFabTitle.Account p = Player;
                 if (a == null) throw new PlayFabException(PlayFabErrorCode.AccountNotFound, "User not found");
-                return new GetAccountInfoResult { AccountInfo = new UserAccountInfo { PlayFabId = a.PlayFabId, Created = a.Created, FacebookInfo = FacebookInfo(a) } };
+                return new GetAccountInfoResult { AccountInfo = new UserAccountInfo { FacebookInfo = FacebookInfo(a) } };
             }, resultCallback, errorCallback);
         }
 
@@ -201,7 +199,7 @@ namespace PlayFab
             Answer(() =>
             {
                 PlayFabTitle.Account a = Player;
-                foreach (var pair in data) a.Data[pair.Key] = new UserDataRecord { Value = pair.Value, LastUpdated = PlayFabTitle.Now };
+                foreach (var pair in data) a.Data[pair.Key] = new UserDataRecord { Value = pair.Value };
                 return new UpdateUserDataResult { DataVersion = ++a.DataVersion };
             }, resultCallback, errorCallback);
         }
@@ -234,7 +232,7 @@ namespace PlayFab
                 .OrderByDescending(a => a.Statistics.TryGetValue(name, out int v) ? v : 0).ToList();
             return ranked.Select((a, i) => new PlayerLeaderboardEntry
             {
-                PlayFabId = a.PlayFabId, Position = i, StatValue = a.Statistics.TryGetValue(name, out int v) ? v : 0, DisplayName = FacebookInfo(a)?.FullName
+                PlayFabId = a.PlayFabId, Position = i, StatValue = a.Statistics.TryGetValue(name, out int v) ? v : 0
             }).ToList();
         }
         static List<PlayerLeaderboardEntry> Around(string name, bool friendsOnly, int? max)

@@ -7,7 +7,7 @@ namespace UTNotifications
 {
     public class Manager
     {
-        public class Scheduled { public DateTime time; public string title; public string text; public int id; }
+        public class Scheduled { public DateTime time; public int id; }
 
         static Manager _instance;
         static Manager() { Engine.Resetting += () => _instance = null; }
@@ -15,14 +15,13 @@ namespace UTNotifications
 
         /// <summary>Stand-in only: the notifications waiting to be shown.</summary>
         public readonly List<Scheduled> Notifications = new List<Scheduled>();
-        public bool Initialized { get; private set; }
 
-        public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false) { Initialized = true; return true; }
+        public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false) { return true; }
 
         public void ScheduleNotification(DateTime triggerDateTime, string title, string text, int id)
         {
             Notifications.RemoveAll(n => n.id == id);
-            Notifications.Add(new Scheduled { time = triggerDateTime, title = title, text = text, id = id });
+            Notifications.Add(new Scheduled { time = triggerDateTime, id = id });
         }
 
         public void CancelAllNotifications() { Notifications.Clear(); }

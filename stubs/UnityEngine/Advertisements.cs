@@ -16,8 +16,6 @@ namespace UnityEngine.Advertisements
         public static int Shown;
         static Advertisement() { Engine.Resetting += () => Shown = 0; }
 
-        public static bool IsReady(string placementId = null) { return true; }
-
         public static void Show(string placementId = null, ShowOptions showOptions = null)
         {
             Shown++;

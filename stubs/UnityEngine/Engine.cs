@@ -60,11 +60,6 @@ namespace UnityEngine
         /// <summary>Clears every object, scene, timer, input and stored value, as a fresh start of the player.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in _objects.ToList())
-            {
-                go.destroyed = true;
-                foreach (Component c in go.components) c.destroyed = true;
-            }
             foreach (GameObject go in _objects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; } // a static reference to an object of the last run reads as null
             _objects.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _timed.Clear();
             _nextFrame.Clear(); _destroyQueue.Clear(); _pendingAwake.Clear(); _endOfFrame.Clear(); _sceneBuilders.Clear();
@@ -76,7 +71,6 @@ namespace UnityEngine
             Input.Reset();
             Screen.Reset();
             Application.Reset();
-            PlayerPrefs.DeleteAll();
             Random.InitState(12345);
             Physics.gravity = new Vector3(0f, -9.81f, 0f);
             SceneManager.ClearEvents();
@@ -349,10 +343,6 @@ namespace UnityEngine
         {
             _invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
         }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return _invokes.Any(i => i.owner == (object)owner && (method == null || i.method == method));
-        }
         static void RunInvokes()
         {
             foreach (InvokeEntry i in _invokes.ToList())
@@ -371,7 +361,6 @@ namespace UnityEngine
             scenes.Add(s);
             return s;
         }
-        internal static bool HasScene(string name) { return _sceneBuilders.ContainsKey(name); }
         internal static AsyncOperation QueueLoad(string name, LoadSceneMode mode)
         {
             var op = new AsyncOperation();
@@ -411,10 +400,6 @@ namespace UnityEngine
             if (s == null) return null;
             _endOfFrame.Add(() => { if (s.isLoaded) UnloadNow(s); op.Finish(); });
             return op;
-        }
-        internal static IEnumerable<GameObject> RootsOf(SceneData s)
-        {
-            return _objects.Where(g => g.sceneData == s && !g.destroyed && g.transform.parent == null).ToList();
         }
     }
 }

@@ -8,12 +8,10 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public abstract class UnityEventBase
     {
-        public abstract int GetListenerCount();
     }
 
     [Serializable]
@@ -22,30 +20,20 @@ namespace UnityEngine.Events
         private List<UnityAction> _listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { _listeners.Add(call); }
         public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
-        public void RemoveAllListeners() { _listeners.Clear(); }
         public void Invoke() { foreach (UnityAction a in _listeners.ToList()) a(); }
-        public override int GetListenerCount() { return _listeners.Count; }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
         private List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { _listeners.Remove(call); }
-        public void RemoveAllListeners() { _listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in _listeners.ToList()) a(arg0); }
-        public override int GetListenerCount() { return _listeners.Count; }
     }
 
     [Serializable]
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         private List<UnityAction<T0, T1>> _listeners = new List<UnityAction<T0, T1>>();
-        public void AddListener(UnityAction<T0, T1> call) { _listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { _listeners.Remove(call); }
-        public void RemoveAllListeners() { _listeners.Clear(); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in _listeners.ToList()) a(arg0, arg1); }
-        public override int GetListenerCount() { return _listeners.Count; }
     }
 }

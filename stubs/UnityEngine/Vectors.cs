@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public struct Vector2 : IEquatable<Vector2>
     {
-        public const float kEpsilon = 0.00001f;
         public float x;
         public float y;
 
@@ -22,15 +21,6 @@ namespace UnityEngine
         public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-
-        public static bool operator ==(Vector2 lhs, Vector2 rhs)
-        {
-            float dx = lhs.x - rhs.x;
-            float dy = lhs.y - rhs.y;
-            return dx * dx + dy * dy < kEpsilon * kEpsilon;
-        }
-
-        public static bool operator !=(Vector2 lhs, Vector2 rhs) => !(lhs == rhs);
 
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0f);
@@ -220,9 +210,6 @@ namespace UnityEngine
 
         private static bool IsEqualUsingDot(float dot) => dot > 1.0f - kEpsilon;
 
-        public static bool operator ==(Quaternion lhs, Quaternion rhs) => IsEqualUsingDot(Dot(lhs, rhs));
-        public static bool operator !=(Quaternion lhs, Quaternion rhs) => !(lhs == rhs);
-
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
         public static float Angle(Quaternion a, Quaternion b)
@@ -255,61 +242,6 @@ namespace UnityEngine
             double half = angle * Mathf.Deg2Rad * 0.5;
             float s = (float)Math.Sin(half) / mag;
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
-        }
-
-        // Unity's Euler order: rotate about z, then x, then y.
-        public static Quaternion Euler(float x, float y, float z)
-        {
-            double hx = x * Mathf.Deg2Rad * 0.5, hy = y * Mathf.Deg2Rad * 0.5, hz = z * Mathf.Deg2Rad * 0.5;
-            double cx = Math.Cos(hx), sx = Math.Sin(hx);
-            double cy = Math.Cos(hy), sy = Math.Sin(hy);
-            double cz = Math.Cos(hz), sz = Math.Sin(hz);
-            return new Quaternion(
-                (float)(cy * sx * cz + sy * cx * sz),
-                (float)(sy * cx * cz - cy * sx * sz),
-                (float)(cy * cx * sz - sy * sx * cz),
-                (float)(cy * cx * cz + sy * sx * sz));
-        }
-
-        public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                Quaternion q = Normalize(this);
-                double qx = q.x, qy = q.y, qz = q.z, qw = q.w;
-                double m12 = 2 * (qy * qz - qw * qx);
-                double ex, ey, ez;
-                if (Math.Abs(m12) < 0.999999)
-                {
-                    double m02 = 2 * (qx * qz + qw * qy);
-                    double m22 = 1 - 2 * (qx * qx + qy * qy);
-                    double m10 = 2 * (qx * qy + qw * qz);
-                    double m11 = 1 - 2 * (qx * qx + qz * qz);
-                    ex = Math.Asin(-m12);
-                    ey = Math.Atan2(m02, m22);
-                    ez = Math.Atan2(m10, m11);
-                }
-                else
-                {
-                    double m20 = 2 * (qx * qz - qw * qy);
-                    double m00 = 1 - 2 * (qy * qy + qz * qz);
-                    ex = m12 < 0 ? Math.PI / 2 : -Math.PI / 2;
-                    ey = Math.Atan2(-m20, m00);
-                    ez = 0;
-                }
-                return new Vector3(WrapDegrees(ex), WrapDegrees(ey), WrapDegrees(ez));
-            }
-        }
-
-        private static float WrapDegrees(double radians)
-        {
-            double d = radians * (180.0 / Math.PI) % 360.0;
-            if (d < 0)
-                d += 360.0;
-            float f = (float)d;
-            return f >= 360f ? 0f : f;
         }
 
         private static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)

@@ -43,7 +43,7 @@ namespace PocketArcade.Tests
             Assert.Single(Engine.Logs.FindAll(l => l == "LOAD BUNDLE: ui"));
 
             Sprite logo = loader.ObjectForKey<Sprite>("logo", typeof(Sprite));
-            Assert.Equal(4, logo.texture.width);
+            Assert.Equal(4, logo.rect.width);
             Assert.NotNull(loader.ObjectForKey<Material>("glow", typeof(Material)));
             Assert.Null(loader.ObjectForKey<Material>("logo", typeof(Material)));
             Assert.True(loader.BundleIsLoaded("ui"));
@@ -95,10 +95,10 @@ namespace PocketArcade.Tests
             ParticleAssetPlacer particles = null;
             Engine.Build(() =>
             {
-                imageTarget = new GameObject("Image", typeof(Image));
-                spriteTarget = new GameObject("Sprite", typeof(SpriteRenderer));
-                materialTarget = new GameObject("Mesh", typeof(MeshRenderer));
-                particleTarget = new GameObject("Particles", typeof(ParticleSystemRenderer));
+                imageTarget = new GameObject("Image"); imageTarget.AddComponent<Image>();
+                spriteTarget = new GameObject("Sprite"); spriteTarget.AddComponent<SpriteRenderer>();
+                materialTarget = new GameObject("Mesh"); materialTarget.AddComponent<MeshRenderer>();
+                particleTarget = new GameObject("Particles"); particleTarget.AddComponent<ParticleSystemRenderer>();
                 onStart = new GameObject("A").AddComponent<ImageAssetPlacer>();
                 onStart.replaceOnStart = true;
                 onStart.targets.Add(new AssetPlacerItem { assetBundleName = "ui", assetName = "logo", target = imageTarget });

@@ -69,7 +69,7 @@ namespace PocketArcade.Tests
             GameObject child = behaviour.CreateChildIfNotExists("Child");
             Assert.Same(behaviour.transform, child.transform.parent);
             Assert.Same(child, behaviour.CreateChildIfNotExists("Child"));
-            Assert.Equal(1, behaviour.transform.childCount);
+            Assert.Single(behaviour.transform);
 
             behaviour.Print("hello");
             behaviour.verbose = false;

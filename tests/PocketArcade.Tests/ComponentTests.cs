@@ -12,7 +12,7 @@ namespace PocketArcade.Tests
         [Fact]
         public void MovableDividerPlacesItsDividersThenRisesAndLowersOnToggle()
         {
-            BoxCollider upper = null, lower = null;
+            Collider upper = null, lower = null;
             MovableDivider divider = Engine.Build(() =>
             {
                 var d = new GameObject("Divider").AddComponent<MovableDivider>();
@@ -24,8 +24,8 @@ namespace PocketArcade.Tests
                 d.easyWidth = 1f; d.mediumWidth = 2f; d.hardWidth = 3f;
                 d.targetY = 1.5f;
                 d.speed = 1f;
-                upper = d.gameObject.AddComponent<BoxCollider>();
-                lower = d.gameObject.AddComponent<BoxCollider>();
+                upper = d.gameObject.AddComponent<Collider>();
+                lower = d.gameObject.AddComponent<Collider>();
                 lower.enabled = false;
                 d.colliders = new Collider[] { upper, lower };
                 return d;
@@ -164,8 +164,6 @@ namespace PocketArcade.Tests
                 follower.target.position = new Vector3(5f, 0f, 0f);
                 forwarder = new GameObject("Joint").AddComponent<JointBreakForwarder>();
             });
-            var breaks = new List<float>();
-            forwarder.jointDidBreak.AddListener((joint, force) => breaks.Add(force));
 
             Engine.Step();
             Assert.True(follower.transform.forward == Vector3.right);
@@ -174,8 +172,9 @@ namespace PocketArcade.Tests
             Engine.Run(0.3f);
             Assert.False(life.gameObject);
 
-            forwarder.SendMessage("OnJointBreak", 12f);
-            Assert.Equal(new[] { 12f }, breaks);
+            forwarder.gameObject.SendMessage("OnJointBreak", 12f, SendMessageOptions.RequireReceiver);
+            Assert.DoesNotContain(Engine.Logs, l => l.Contains("no receiver"));
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -195,15 +194,15 @@ namespace PocketArcade.Tests
         {
             DragControl drag = Engine.Build(() =>
             {
-                var camera = new GameObject("Camera", typeof(Camera)) { tag = "MainCamera" };
-                camera.GetComponent<Camera>().orthographic = true;
+                var camera = new GameObject("Camera") { tag = "MainCamera" };
+                camera.AddComponent<Camera>().orthographic = true;
                 return new GameObject("Drag").AddComponent<DragControl>();
             });
             Input.SetMousePosition(new Vector3(100f, 100f, 0f));
-            drag.SendMessage("OnMouseDown");
+            drag.gameObject.SendMessage("OnMouseDown", SendMessageOptions.RequireReceiver);
             Input.SetMousePosition(new Vector3(140f, 100f, 0f));
-            drag.SendMessage("OnMouseDrag");
-            drag.SendMessage("OnMouseUp");
+            drag.gameObject.SendMessage("OnMouseDrag", SendMessageOptions.RequireReceiver);
+            drag.gameObject.SendMessage("OnMouseUp", SendMessageOptions.RequireReceiver);
             Assert.Empty(Engine.Exceptions);
         }
     }

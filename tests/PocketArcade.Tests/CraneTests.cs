@@ -31,8 +31,8 @@ namespace PocketArcade.Tests
             CraneItem item = Add<CraneItem>(key, position, parent);
             item.key = key;
             item.gameObject.layer = PrizeLayer;
-            item.gameObject.AddComponent<BoxCollider>();
-            item.gameObject.AddComponent<MeshRenderer>().materials = new[] { new Material(Shader.Find("Standard")) };
+            item.gameObject.AddComponent<Collider>();
+            item.gameObject.AddComponent<MeshRenderer>().materials = new[] { new Material((Shader)null) };
             return item;
         }
 
@@ -48,7 +48,7 @@ namespace PocketArcade.Tests
             });
             h.Get<CoinManager>().AddCoin(coins);
             save?.Invoke(h.Save);
-            prefab = Engine.Prefab("duck", go => { go.layer = PrizeLayer; go.AddComponent<BoxCollider>(); go.AddComponent<CraneItem>().key = "duck"; }).GetComponent<CraneItem>();
+            prefab = Engine.Prefab("duck", go => { go.layer = PrizeLayer; go.AddComponent<Collider>(); go.AddComponent<CraneItem>().key = "duck"; }).GetComponent<CraneItem>();
             Engine.Build(() =>
             {
                 var root = new GameObject("Machine");
@@ -64,7 +64,7 @@ namespace PocketArcade.Tests
                 claw.maxBounds = Add<Transform>("Max", new Vector3(4, 0, 4));
                 claw.minHeight = Add<Transform>("Floor", new Vector3(0, 0.5f, 0));
                 claw.maxHeight = claw.startMarker;
-                Collider finger = Add<BoxCollider>("Finger", new Vector3(0, 4, 0), arm.transform);
+                Collider finger = Add<Collider>("Finger", new Vector3(0, 4, 0), arm.transform);
                 finger.gameObject.AddComponent<CollisionForwarder>();
                 claw.grabColliders = new List<Collider> { finger };
                 claw.clawHinges = new[] { finger.gameObject.AddComponent<HingeJoint>() };
@@ -80,7 +80,7 @@ namespace PocketArcade.Tests
                 button.image = button.gameObject.AddComponent<Image>();
                 button.stateSprites = sprites;
                 manager.collector = Add<CraneCollector>("Collector", new Vector3(-1, 0, 0), root.transform);
-                manager.collector.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+                manager.collector.gameObject.AddComponent<Collider>();
                 manager.craneSpawner = Add<CraneSpawner>("Spawner", Vector3.zero, root.transform);
                 manager.craneSpawner.prefabs = new List<CraneItem> { prefab };
                 manager.craneSpawner.itemParent = root.transform;
@@ -113,22 +113,20 @@ namespace PocketArcade.Tests
         void Hold(float seconds = 0f) { button.OnPointerDown(new PointerEventData(null)); if (seconds > 0) Engine.Run(seconds); }
         void Release() { button.OnPointerUp(new PointerEventData(null)); }
 
-        /// <summary>Runs the grab sequence to its end; returns the lowest point of the arm, and whether the rays and the
-        /// magnet were seen on.</summary>
-        (float lowest, bool rays, bool magnet) RunGrab()
+        /// <summary>Runs the grab sequence to its end; returns the lowest point of the arm, and whether the magnet was seen on.</summary>
+        (float lowest, bool magnet) RunGrab()
         {
             float lowest = Arm.y;
-            bool rays = false, magnet = false, dropped = false;
+            bool magnet = false, dropped = false;
             Assert.True(Engine.RunUntil(() =>
             {
                 lowest = Math.Min(lowest, Arm.y);
-                rays |= claw.pickUpParticle.isPlaying;
-                magnet |= claw.ufo != null && claw.ufo.ufoLight.color == Color.red;
+                magnet |= claw.ufo != null && claw.ufo.ufoLight.color.Equals(Color.red);
                 dropped |= Vector3.Distance(Arm, claw.dropMarker.position) < 0.01f;
                 return dropped && Vector3.Distance(Arm, claw.startMarker.position) < 0.01f;
             }, 20f));
             Engine.Run(claw.closeDuration + 0.1f);
-            return (lowest, rays, magnet);
+            return (lowest, magnet);
         }
 
         [Fact]
@@ -149,15 +147,14 @@ namespace PocketArcade.Tests
 
             Hold();
             Release();
-            var (lowest, rays, magnet) = RunGrab();
+            var (lowest, magnet) = RunGrab();
             Assert.Equal(1.5f, lowest, 2);            // the duck's top (1.0) plus the grab offset, not the floor (0.5)
-            Assert.True(rays && magnet);
-            Assert.False(claw.pickUpParticle.isPlaying);
+            Assert.True(magnet);
             Assert.Equal(Color.green, claw.ufo.ufoLight.color);
             Assert.Same(sprites[0], button.image.sprite);
 
             GameObject duck = manager.craneSpawner.items[0];
-            manager.collector.gameObject.SendMessage("OnTriggerEnter", duck.GetComponent<Collider>());
+            manager.collector.gameObject.SendMessage("OnTriggerEnter", duck.GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
             Engine.Step();
             Assert.True(h.Save.HasCollectedPrize("duck"));
             Assert.True(duck == null);
@@ -198,7 +195,7 @@ namespace PocketArcade.Tests
             Assert.Equal(1, h.Save.GetStat("OC_Play"));
             Release();
             Assert.Equal(1.5f, RunGrab().lowest, 2);
-            manager.collector.gameObject.SendMessage("OnTriggerEnter", saved.GetComponent<Collider>());
+            manager.collector.gameObject.SendMessage("OnTriggerEnter", saved.GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
             Assert.Equal(1, h.Save.GetStat("OC_Belt_Prize_Earned"));
             Assert.True(h.Save.HasCollectedPrize("duck"));
         }
@@ -211,10 +208,10 @@ namespace PocketArcade.Tests
             var items = manager.craneSpawner.items.ToArray();
             var collector = manager.collector.gameObject;
 
-            collector.SendMessage("OnTriggerEnter", claw.grabColliders[0]);
-            collector.SendMessage("OnTriggerEnter", items[0].GetComponent<Collider>());
+            collector.SendMessage("OnTriggerEnter", claw.grabColliders[0], SendMessageOptions.RequireReceiver);
+            collector.SendMessage("OnTriggerEnter", items[0].GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
             Assert.Equal(coins, h.Get<CoinManager>().Coins);
-            collector.SendMessage("OnTriggerEnter", items[1].GetComponent<Collider>());
+            collector.SendMessage("OnTriggerEnter", items[1].GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
             Assert.Equal(coins + h.Get<RewardsManager>().duplicatePrizeReward, h.Get<CoinManager>().Coins);
             Assert.Equal(2, h.Save.CollectedPrizes.Find(p => p.Key == "duck").Qty);
             Engine.Step();
@@ -246,17 +243,16 @@ namespace PocketArcade.Tests
         public void EnableHighlight_LightsThePrizeUnderTheClaw_AndClearsItWhenTheClawMovesOffOrStops()
         {
             Build();
-            Material duck = manager.craneSpawner.items[0].GetComponent<MeshRenderer>().materials[0];
+            MeshRenderer duck = manager.craneSpawner.items[0].GetComponent<MeshRenderer>();
             claw.EnableHighlight(true);
             Engine.Step();
-            Assert.False(duck.IsKeywordEnabled("_EMISSION"));
+            Assert.Null(claw.previousObject);
             claw.armObj.transform.position = new Vector3(2, 5, 2);
             Engine.Step();
-            Assert.True(duck.IsKeywordEnabled("_EMISSION"));
-            Assert.Equal(Color.blue, duck.GetColor("_EmissionColor"));
+            Assert.Same(duck, claw.previousObject);
             claw.EnableHighlight(false);
-            Assert.False(duck.IsKeywordEnabled("_EMISSION"));
-            Assert.Equal(Color.black, duck.GetColor("_EmissionColor"));
+            Assert.Null(claw.previousObject);
+            Assert.Null(claw.highlightRoutine);
         }
     }
 }

@@ -96,8 +96,8 @@ namespace PocketArcade.Tests
             Engine.Run(1f);
 
             Assert.True(failed); // the stand-in store declines an unpaid purchase
-            Assert.Equal(100, demo.profilePicture.sprite.texture.width);
-            Assert.Equal(new[] { 10, 20, 30, 50 }, new[] { demo.icon1, demo.icon2, demo.icon3, demo.ad }.Select(i => i.sprite.texture.width));
+            Assert.Equal(100, demo.profilePicture.sprite.rect.width);
+            Assert.Equal(new[] { 10, 20, 30, 50 }, new[] { demo.icon1, demo.icon2, demo.icon3, demo.ad }.Select(i => (int)i.sprite.rect.width));
             foreach (string line in new[] { "the name fetched: Me", "The friend: " + friend, "(inv-1) Ivy", "The title: Octo Claw", "The body: Now open", "The time is: ", "The gift: Welcome" })
                 Assert.Contains(Engine.Logs, l => l.Contains(line));
         }

@@ -32,8 +32,8 @@ namespace PocketArcade.Tests
             public HoopPowerUp Powerup(PowerupType type) { return game.powerups.First(p => p.powerupType == type); }
 
             public void Start() { game.StartGame(); Engine.Run(3f); Assert.True(machine.IsStarted); }
-            public void Score(Ball ball) { ball.IsThrown = true; detector.gameObject.SendMessage("OnTriggerEnter", ball.GetComponent<Collider>()); }
-            public void Land(Ball ball) { despawner.gameObject.SendMessage("OnCollisionEnter", new Collision(ball.GetComponent<Collider>())); }
+            public void Score(Ball ball) { ball.IsThrown = true; detector.gameObject.SendMessage("OnTriggerEnter", ball.GetComponent<Collider>(), SendMessageOptions.RequireReceiver); }
+            public void Land(Ball ball) { despawner.gameObject.SendMessage("OnCollisionEnter", new Collision(ball.GetComponent<Collider>()), SendMessageOptions.RequireReceiver); }
         }
 
         static LevelData Level(string hoopType, bool bonus = false)
@@ -46,7 +46,7 @@ namespace PocketArcade.Tests
             return Engine.Prefab(name, go =>
             {
                 go.AddComponent<Rigidbody>();
-                go.AddComponent<SphereCollider>();
+                go.AddComponent<Collider>();
                 Ball ball = go.AddComponent<Ball>();
                 ball.type = type;
                 ball.effect = new GameObject("Effect");

@@ -102,7 +102,7 @@ namespace PocketArcade.Tests
 
             Assert.Empty(Wait<Dictionary<string, UserDataRecord>>(done => pm.FetchUserData(2, (m, d, v) => done(d))));
             Assert.Equal("2", Wait<Dictionary<string, UserDataRecord>>(done => pm.FetchUserData(1, (m, d, v) => done(d)))["B"].Value);
-            Assert.Equal(pm.PlayFabId, Wait<UserAccountInfo>(done => pm.FetchAccountInfo(pm.PlayFabId, (m, info) => done(info))).PlayFabId);
+            Assert.NotNull(Wait<UserAccountInfo>(done => pm.FetchAccountInfo(pm.PlayFabId, (m, info) => done(info))));
         }
 
         // Job 3

@@ -22,7 +22,7 @@ namespace PocketArcade.Tests
                     var prize = new GameObject(keys[i]) { layer = 8 };
                     prize.transform.SetParent(go.transform);
                     prize.transform.localPosition = new Vector3(2f * i, 0f, 0f);
-                    prize.AddComponent<BoxCollider>();
+                    prize.AddComponent<Collider>();
                     prize.AddComponent<Rigidbody>().isKinematic = true;
                     var item = prize.AddComponent<WallItem>();
                     item.key = keys[i];

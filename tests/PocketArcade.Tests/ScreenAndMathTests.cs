@@ -13,7 +13,8 @@ namespace PocketArcade.Tests
         {
             return Engine.Build(() =>
             {
-                var camera = new GameObject("Camera", typeof(Camera));
+                var camera = new GameObject("Camera");
+                camera.AddComponent<Camera>();
                 T fitter = camera.AddComponent<T>();
                 setup?.Invoke(fitter);
                 return fitter;
@@ -46,7 +47,7 @@ namespace PocketArcade.Tests
         public void CanvasScalerFitterPicksTheReferenceWidthForTheScreensRatio(int width, int height, float expected)
         {
             Screen.width = width; Screen.height = height;
-            CanvasScalerFitter fitter = Engine.Build(() => new GameObject("Canvas", typeof(CanvasScaler)).AddComponent<CanvasScalerFitter>());
+            CanvasScalerFitter fitter = Engine.Build(() => { var canvas = new GameObject("Canvas"); canvas.AddComponent<CanvasScaler>(); return canvas.AddComponent<CanvasScalerFitter>(); });
             Assert.Equal(expected, fitter.GetComponent<CanvasScaler>().referenceResolution.x);
         }
 

@@ -26,7 +26,7 @@ namespace PocketArcade.Tests
         List<Popper> Up { get { return machine.popController.SelectedPoppers.Where(p => p.IsPopped).ToList(); } }
         static Mole MoleOf(Popper p) { return p.GetComponentInChildren<Mole>(); }
         List<Popper> Aliens { get { return Up.Where(p => MoleOf(p).IsEnemy).ToList(); } }
-        static void Tap(Popper p) { p.gameObject.SendMessage("OnMouseDown"); }
+        static void Tap(Popper p) { p.gameObject.SendMessage("OnMouseDown", SendMessageOptions.RequireReceiver); }
         static GameObject MolePrefab(string name, int score, bool canHit = true, bool lifeUp = false)
         {
             return Engine.Prefab(name, g => { Mole m = g.AddComponent<Mole>(); m.score = score; m.canHit = canHit; m.isLifeUp = lifeUp; });

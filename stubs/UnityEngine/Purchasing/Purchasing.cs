@@ -16,7 +16,7 @@ namespace UnityEngine.Purchasing
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
     public enum PurchaseProcessingResult { Complete, Pending }
 
-    public class ProductDefinition { public string id { get; internal set; } public ProductType type { get; internal set; } }
+    public class ProductDefinition { public string id { get; internal set; } }
     public class ProductMetadata
     {
         public decimal localizedPrice { get; internal set; }
@@ -29,7 +29,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; internal set; }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
-        public bool hasReceipt { get { return receipt != null; } }
     }
     public class PurchaseEventArgs { public Product purchasedProduct { get; internal set; } }
 
@@ -76,7 +75,7 @@ namespace UnityEngine.Purchasing
     {
         internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
         public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(); }
-        public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition { id = id, type = type }); return this; }
+        public ConfigurationBuilder AddProduct(string id, ProductType type) { products.Add(new ProductDefinition { id = id }); return this; }
     }
 
     public static class UnityPurchasing
