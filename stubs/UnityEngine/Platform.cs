@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Time, Debug, Application, PlayerPrefs, Screen, SystemInfo and Input: headless, for running the
+// Stand-in for UnityEngine's Time, Debug, Application, Screen, SystemInfo and Input: headless, for running the
 // game's scripts on .NET. Values a device would supply (platform, screen size, touches, buttons) are set by the host.
 using System;
 using System.Collections.Generic;
