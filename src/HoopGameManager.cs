@@ -512,6 +512,10 @@ public class HoopGameManager : PAGameScene, IContinue
         {
             ContinueGame();
         }
+        else if (_wasRunning)
+        {
+            Grid.gameManager.OnUnloadShop += ContinueGame;
+        }
     }
     
     public void ShowNoPowerupsWarning (HoopPowerUp hoopPowerUp)

@@ -1,8 +1,8 @@
 using Lanretor.Util;
 using UnityEngine.UI;
 
-// Tells the player that a power-up has run out
-public class NoPowerupsWarningModal : BaseModal
+// Tells the player that a power-up has run out, and offers to buy more
+public class NoPowerupsWarningModal : PowerupShopItemInfoModal
 {
 	public Text powerupName;
 

@@ -79,7 +79,7 @@ public class PowerupShopItemInfoModal : ShopItemInfoModal
 
 	private void RewardFinished()
 	{
-		Hide ();
+		Close ();
 	}
 
 	public void AddQty() {

@@ -41,6 +41,50 @@ namespace PocketArcade.Tests
 
         public static bool Shown(BaseModal modal) { return modal.transform.localScale == Vector3.one; }
 
+        /// <summary>The no-power-up warning group as a scene has it: its warning is also the power-up's info modal.</summary>
+        public NoPowerUpWarningModalGroup NoPowerupWarning(int sortingOrder = 10)
+        {
+            var group = Group<NoPowerUpWarningModalGroup>(ModalGroupType.NoPowerupsWarning, sortingOrder);
+            group.powerupShopItemInfoModal = group.noPowerupsWarningModal = Modal<NoPowerupsWarningModal>(group);
+            group.noPowerupsWarningModal.powerupName = Child<Text>(group.noPowerupsWarningModal.gameObject);
+            group.purchasePowerupFailedModal = Modal<PurchasePowerupFailedModal>(group);
+            group.purchasePowerupFailedModal.itemSprite = Child<Image>(group.purchasePowerupFailedModal.gameObject);
+            return group;
+        }
+
+        /// <summary>Each way out of the warning that <c>use</c> shows (stock 0, at least 10 coins): its close button, the back key,
+        /// buying one, and too few coins then the shop and back. After each, <c>resumed</c> sees the game run and nothing is on screen.</summary>
+        public void LeaveTheNoPowerupWarning(NoPowerUpWarningModalGroup group, PowerupType type, Action use, Action resumed)
+        {
+            bool exited = false;
+            EventManager.Instance.AddListener<OnExitGameMachineEvent>(e => exited = true);
+            void Resumed()
+            {
+                resumed();
+                Assert.False(Shown(group.noPowerupsWarningModal) || Shown(group.purchasePowerupFailedModal) || Get<ModalManager>().IsShowingModal() || exited);
+            }
+            use(); group.noPowerupsWarningModal.Close(); Resumed();
+            use(); Back(); Resumed();
+            int coins = Get<CoinManager>().Coins;
+            use(); group.noPowerupsWarningModal.BuyItem(); Resumed();
+            Assert.Equal((1, coins - 5), (Get<PowerupManager>().GetCount(type), Get<CoinManager>().Coins));
+            Get<PowerupManager>().SetPowerup(type, 0);
+            Get<CoinManager>().UseCoin(coins - 5);
+            use(); group.noPowerupsWarningModal.BuyItem(); group.GoToShop();
+            Engine.Run(0.3f);
+            Assert.True(Get<GameManager>().IsShopLoaded);
+            Get<GameManager>().UnloadShop(); Resumed();
+        }
+
+        /// <summary>A power-up sold for 5 coins a piece, as the shop's item list holds it.</summary>
+        public static PowerupShopItem PowerupItem(PowerupType type)
+        {
+            PowerupShopItem item = ScriptableObject.CreateInstance<PowerupShopItem>();
+            item.key = item.itemName = type.ToString(); item.powerupType = type;
+            item.itemType = ItemType.Powerup; item.costType = CostType.Soft; item.cost = 5; item.qty = 1;
+            return item;
+        }
+
         /// <summary>One press of the back key, then its release.</summary>
         public static void Back() { Input.SetKey(KeyCode.Escape, true); Engine.Step(); Input.SetKey(KeyCode.Escape, false); Engine.Step(); }
 

@@ -63,12 +63,8 @@ namespace PocketArcade.Tests
             {
                 var group = more.Group<NoCoinsWarningModalGroup>(ModalGroupType.NoCoinsWarning);
                 s.noCoins = group.noCoinsWarningModal = GameHolder.Modal<NoCoinsWarningModal>(group);
-                var noPowerups = s.noPowerups = more.Group<NoPowerUpWarningModalGroup>(ModalGroupType.NoPowerupsWarning);
-                noPowerups.noPowerupsWarningModal = GameHolder.Modal<NoPowerupsWarningModal>(noPowerups);
-                noPowerups.noPowerupsWarningModal.powerupName = GameHolder.Child<UnityEngine.UI.Text>(noPowerups.noPowerupsWarningModal.gameObject);
-                noPowerups.powerupShopItemInfoModal = GameHolder.Modal<PowerupShopItemInfoModal>(noPowerups);
-                noPowerups.purchasePowerupFailedModal = GameHolder.Modal<PurchasePowerupFailedModal>(noPowerups);
-                more.Get<ShopManager>().shopItemData.powerupList = new System.Collections.Generic.List<ShopItem>();
+                s.noPowerups = more.NoPowerupWarning();
+                more.Get<ShopManager>().shopItemData.powerupList = new List<ShopItem> { GameHolder.PowerupItem(PowerupType.HH_BigHoop) };
                 more.go.AddComponent<PAUtils>();
                 more.Get<SoundManager>().sounds.Add(new GameSound { key = "hh_crowd_cheer", clip = new AudioClip() });
             });
@@ -323,6 +319,11 @@ namespace PocketArcade.Tests
         {
             var s = Build();
             s.Start();
+            s.h.Get<PowerupManager>().SetPowerup(PowerupType.HH_BigHoop, 0);
+            float timer = 0f;        // every way out of the no-stock warning resumes the round where it was
+            s.h.LeaveTheNoPowerupWarning(s.noPowerups, PowerupType.HH_BigHoop, () => { timer = s.game.timer; s.powerups.UsePowerup(s.Powerup(PowerupType.HH_BigHoop)); },
+                () => { Engine.Run(2.8f); Assert.True(s.machine.IsStarted); Assert.InRange(timer - s.game.timer, 0f, 0.2f); });
+            s.h.Get<PowerupManager>().SetPowerup(PowerupType.HH_BigHoop, 1);
             s.powerups.UsePowerup(s.Powerup(PowerupType.HH_DoublePoint));
             s.powerups.UsePowerup(s.Powerup(PowerupType.HH_BigHoop));
             s.powerups.UsePowerup(s.Powerup(PowerupType.HH_TimeBonus));

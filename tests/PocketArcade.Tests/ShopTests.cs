@@ -134,16 +134,12 @@ namespace PocketArcade.Tests
                 success.particleRewarderOrigin = success.transform;
                 group.purchaseFailedModal = GameHolder.Modal<PurchaseFailedModal>(group);
 
-                noPowerup = g.Group<NoPowerUpWarningModalGroup>(ModalGroupType.NoPowerupsWarning, 20);
-                var warning = noPowerup.noPowerupsWarningModal = GameHolder.Modal<NoPowerupsWarningModal>(noPowerup);
-                warning.powerupName = Txt(warning);
-                var pinfo = noPowerup.powerupShopItemInfoModal = GameHolder.Modal<PowerupShopItemInfoModal>(noPowerup);
+                noPowerup = g.NoPowerupWarning(20);
+                var pinfo = noPowerup.powerupShopItemInfoModal;
                 pinfo.itemName = Txt(pinfo); pinfo.itemDescription = Txt(pinfo); pinfo.itemCost = Txt(pinfo); pinfo.itemQty = Txt(pinfo);
                 pinfo.gameNamePanel = new GameObject("GamePanel"); pinfo.gameNamePanel.SetActive(false);
                 pinfo.gameName = Txt(pinfo);
                 pinfo.particleRewarderOrigin = pinfo.transform;
-                noPowerup.purchasePowerupFailedModal = GameHolder.Modal<PurchasePowerupFailedModal>(noPowerup);
-                noPowerup.purchasePowerupFailedModal.itemSprite = Img(noPowerup.purchasePowerupFailedModal);
             });
             EventManager.Instance.AddListener<OnBuyItemEvent>(e => bought.Add(e.ItemKey));
 

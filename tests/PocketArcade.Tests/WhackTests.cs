@@ -40,12 +40,8 @@ namespace PocketArcade.Tests
             {
                 noCoins = more.Group<NoCoinsWarningModalGroup>(ModalGroupType.NoCoinsWarning);
                 noCoins.noCoinsWarningModal = GameHolder.Modal<NoCoinsWarningModal>(noCoins);
-                noPowerups = more.Group<NoPowerUpWarningModalGroup>(ModalGroupType.NoPowerupsWarning);
-                noPowerups.noPowerupsWarningModal = GameHolder.Modal<NoPowerupsWarningModal>(noPowerups);
-                noPowerups.noPowerupsWarningModal.powerupName = GameHolder.Child<Text>(noPowerups.noPowerupsWarningModal.gameObject);
-                noPowerups.powerupShopItemInfoModal = GameHolder.Modal<PowerupShopItemInfoModal>(noPowerups);
-                noPowerups.purchasePowerupFailedModal = GameHolder.Modal<PurchasePowerupFailedModal>(noPowerups);
-                more.Get<ShopManager>().shopItemData.powerupList = new List<ShopItem>();
+                noPowerups = more.NoPowerupWarning();
+                more.Get<ShopManager>().shopItemData.powerupList = new List<ShopItem> { GameHolder.PowerupItem(PowerupType.AW_ZeroGravity) };
                 more.go.AddComponent<PAUtils>();
             });
             h.Get<CoinManager>().UseCoin(Coins);
@@ -237,13 +233,14 @@ namespace PocketArcade.Tests
             Load();
             h.Get<PowerupManager>().SetPowerup(PowerupType.AW_ZeroGravity, 0);
             StartRound1();
-            UsePowerup(PowerupType.AW_ZeroGravity);
-            Engine.Step();
-            Assert.True(GameHolder.Shown(noPowerups.powerupShopItemInfoModal));
-            Assert.Equal("Zero Gravity", noPowerups.noPowerupsWarningModal.powerupName.text);
-            Assert.Equal((true, 0, 0), (machine.IsPaused, Up.Count, h.Save.GetStat("Powerup_Used")));
-            noPowerups.Close();
-            Assert.True(Engine.RunUntil(() => machine.IsStarted && Up.Count == 3, 4f));
+            h.LeaveTheNoPowerupWarning(noPowerups, PowerupType.AW_ZeroGravity, () =>
+            {
+                UsePowerup(PowerupType.AW_ZeroGravity);
+                Engine.Step();
+                Assert.True(GameHolder.Shown(noPowerups.powerupShopItemInfoModal));
+                Assert.Equal("Zero Gravity", noPowerups.noPowerupsWarningModal.powerupName.text);
+                Assert.Equal((true, 0, 0), (machine.IsPaused, Up.Count, h.Save.GetStat("Powerup_Used")));
+            }, () => Assert.True(Engine.RunUntil(() => machine.IsStarted && Up.Count == 3, 4f)));
         }
 
         // Job 4: zero gravity
