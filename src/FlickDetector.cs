@@ -301,7 +301,7 @@ public class FlickDetector : MonoBehaviour
                         case TouchPhase.Stationary:
                             if (_flickData.Length <= t.fingerId)
                             {
-                                return;
+                                break;
                             }
 
                             try
@@ -315,7 +315,7 @@ public class FlickDetector : MonoBehaviour
                         case TouchPhase.Ended:
                             if (_flickData.Length <= t.fingerId)
                             {
-                                return;
+                                break;
                             }
 
                             try

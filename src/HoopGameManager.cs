@@ -280,6 +280,8 @@ public class HoopGameManager : PAGameScene, IContinue
             machine.PauseGame();
         }
 
+        Grid.gameManager.OnUnloadShop -= ContinueGame;
+
         if (DidLevelUp() || _didContinue)
         {
             InitializeValue();

@@ -148,6 +148,8 @@ public class HoopManager:MonoBehaviour
 	{
 		if(type == "Randomized")
 		{
+			if(_availablePatterns.Count == 0)
+				return patterns[Random.Range(0, patterns.Count)].key;
 			return _availablePatterns[Random.Range(0, _availablePatterns.Count)];
 		}
 		else

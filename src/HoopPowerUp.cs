@@ -24,13 +24,20 @@ public class HoopPowerUp : BasePowerup, ICooldown
         iconAnimator = GetComponent<Animator>();
 
         SetCount();
-        Grid.powerupManager.OnUpdatePowerup += (powerupManager, powerupType) =>
+        Grid.powerupManager.OnUpdatePowerup += UpdatePowerup;
+    }
+
+    void OnDestroy ()
+    {
+        Grid.powerupManager.OnUpdatePowerup -= UpdatePowerup;
+    }
+
+    void UpdatePowerup (PowerupManager powerupManager, PowerupType powerupType)
+    {
+        if (this.powerupType == powerupType)
         {
-            if (this.powerupType == powerupType)
-            {
-                SetCount();
-            }
-        };
+            SetCount();
+        }
     }
 
     public void SetCount ()

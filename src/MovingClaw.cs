@@ -218,7 +218,7 @@ public class MovingClaw : Claw {
       currentPosition.y = currentValue;
       armObj.transform.position = currentPosition;
 
-      currentValue += speed * Time.fixedDeltaTime;
+      currentValue = Mathf.MoveTowards(currentValue, targetValue, speed * Time.fixedDeltaTime);
 
       delta = targetValue - currentValue;
       yield return new WaitForFixedUpdate();

@@ -77,6 +77,7 @@ public abstract class PAGameScene : MonoBehaviour
 	{
 		TimeSpan timeSpan = DateTime.Now.Subtract (startTime);
 		totalTimePlayed = totalTimePlayed.Add (timeSpan);
+		ResetTime ();
 	}
 
     protected void OnBackPressed(OnBackPressedEvent aEvent)
@@ -120,6 +121,7 @@ public abstract class PAGameScene : MonoBehaviour
 	
 	private void SendMachineEvent ()
 	{
+		RecordTime ();
 		Dictionary<string, object> machineData =
 			new Dictionary<string, object> {
 				{ "name", Grid.gameManager.LoadedGameScene.gameMachine.ToString () },

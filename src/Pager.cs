@@ -16,6 +16,10 @@ public class Pager : MonoBehaviour
 		while (pages.Count < max) {
 			pages.Add(Instantiate(pagePrefab, transform));
 		}
+		while (pages.Count > max) {
+			Destroy(pages[max].gameObject);
+			pages.RemoveAt(max);
+		}
 	}
 
 	public void Select(int index)

@@ -133,9 +133,9 @@ public class PhysicsClawMotorFaked : MovingClaw, ICollisionForwarder {
       isOpen = true;
 
       if(useFast) {
-        StartCoroutine(OpenClawCoroutine(onComplete, openDuration));
-      } else {
         StartCoroutine(OpenClawCoroutine(onComplete, fastOpenDuration));
+      } else {
+        StartCoroutine(OpenClawCoroutine(onComplete, openDuration));
       }
     }
   }

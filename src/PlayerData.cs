@@ -735,7 +735,7 @@ public class PlayerData : PlayFabData {
 				IngestStatsJSON(_statsString);
 		}
 		
-		if(!DataModelVersion.Equals("5"))
+		if(Convert.ToInt32(DataModelVersion) < 5)
 			_foodCraneItems = new List<ItemSpawnData>();
 	}
 	

@@ -25,7 +25,7 @@ public class PowerupManager : BaseBehaviour
 	public PowerupType RandomPowerup()
 	{
 		int length = Enum.GetNames(typeof(PowerupType)).Length ;
-		return ((PowerupType) UnityEngine.Random.Range(0, length-1));
+		return ((PowerupType) UnityEngine.Random.Range(0, length));
 	}
 
 	public void UsePowerup(PowerupType type, int amount)

@@ -8,7 +8,7 @@ public class RandomCoinShopItem : ShopItem
 
 	public int GetCoins {
 		get {
-			int coins = Random.Range ((int)coinRange.x, (int)coinRange.y);
+			int coins = Random.Range ((int)coinRange.x, (int)coinRange.y + 1);
 			return coins;
 		}
 	}

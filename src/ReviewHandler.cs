@@ -72,10 +72,10 @@ public class ReviewHandler : MonoBehaviour
             return;
         }
 
-        if(SingletonBehaviour<AccountManager>.Instance.SaveData.BootCount >= maxGameBootCount)
+        if(SingletonBehaviour<AccountManager>.Instance.SaveData.BootCount >= maxGameBootCount || _machineUseCounter >= maxMachineUseCount)
         {
             Grid.modalManager.ShowModal (ModalGroupType.Review);
-            ResetBootCounter();
+            ResetCounter();
         }
     }
 }

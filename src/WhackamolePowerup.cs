@@ -24,11 +24,17 @@ public class WhackamolePowerup : BasePowerup, ICooldown {
 
 		SetCount();
 
-		Grid.powerupManager.OnUpdatePowerup += (powerupManager, powerupType) => {
-			if (this.powerupType == powerupType) {
-				SetCount();
-			}
-		};
+		Grid.powerupManager.OnUpdatePowerup += UpdatePowerup;
+	}
+
+	void OnDestroy() {
+		Grid.powerupManager.OnUpdatePowerup -= UpdatePowerup;
+	}
+
+	void UpdatePowerup(PowerupManager powerupManager, PowerupType powerupType) {
+		if (this.powerupType == powerupType) {
+			SetCount();
+		}
 	}
 
     public void SetCount() {

@@ -64,6 +64,7 @@ public class WhackamolePowerupHandler : MonoBehaviour
             {
                 _onNoPowerup(powerup);
             }
+            return;
         }
         
         if (_delegate != null && _delegate.CanUsePowerup(powerup) == false) {

@@ -143,7 +143,7 @@ namespace PocketArcade.Tests
             powerups.SetPowerup(PowerupType.AW_LuckyWhacker, 7);
             Assert.Equal((2, 7), (powerups.GetCount(PowerupType.HH_BigHoop), h.Save.GetPowerUp(PowerupType.AW_LuckyWhacker)));
             Assert.Equal(new[] { PowerupType.HH_BigHoop, PowerupType.HH_BigHoop, PowerupType.AW_LuckyWhacker }, updates);
-            Assert.True(Enumerable.Range(0, 20).All(i => powerups.RandomPowerup() != PowerupType.AW_LuckyWhacker)); // its range leaves out the last type
+            Assert.Contains(PowerupType.AW_LuckyWhacker, Enumerable.Range(0, 60).Select(i => powerups.RandomPowerup()));
         }
 
         // Job 12

@@ -224,6 +224,7 @@ namespace PocketArcade.Tests
             manager.BackToMenu();
             var use = Analytics.Events.Find(e => e.name == "event_machine_use").data;
             Assert.Equal(("UFOCatcher", 5, (int)GameMachine.UFOCatcher), ((string)use["name"], (int)use["coins_earned"], h.Save.LastGamePlayed));
+            Assert.True((TimeSpan)use["total_time_played"] > TimeSpan.Zero);
         }
 
         [Fact]
@@ -260,6 +261,16 @@ namespace PocketArcade.Tests
             claw.EnableHighlight(false);
             Assert.Null(claw.previousObject);
             Assert.Null(claw.highlightRoutine);
+
+            bool open = false, low = false;         // a plain open takes its full duration; a plain moving claw lowers to the floor
+            claw.OpenClaw(() => open = true);
+            Engine.Run(1f);
+            Assert.False(open);
+            var plain = claw.gameObject.AddComponent<MovingClaw>();
+            plain.armObj = claw.armObj; plain.minHeight = claw.minHeight;
+            plain.Lower(() => low = true);
+            Assert.True(Engine.RunUntil(() => open && low, 10f));
+            Assert.Equal(0.5f, Arm.y);
         }
     }
 }

@@ -224,6 +224,11 @@ namespace PocketArcade.Tests
             Assert.False(s.machine.IsStarted);
             Assert.True(s.panel.gameObject.activeSelf);
             Assert.Equal(2, s.Save.GetStat("HH_Max_Level"));
+            s.game.continueHandler.Decline();        // a shop closed after the game resumes nothing
+            s.game.LoadShop();
+            s.h.Get<GameManager>().UnloadShop();
+            Engine.Run(3f);
+            Assert.False(s.machine.IsStarted || s.panel.gameObject.activeSelf);
         }
 
         [Fact]
@@ -250,6 +255,10 @@ namespace PocketArcade.Tests
             Assert.Equal(("Static", -3.2f), (s.hoop.HoopType, hoop.localPosition.x));
             s.game.LevelUp();
             Assert.Equal(1, s.game.Level);               // back to 1 after the last level
+            s.hoop.ResetMoveList();
+            s.game.LevelUp();
+            s.machine.StartGame();                       // randomized with no pattern seen yet: it still starts
+            Assert.True(s.machine.IsStarted);
         }
 
         [Fact]

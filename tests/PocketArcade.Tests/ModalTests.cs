@@ -62,8 +62,11 @@ namespace PocketArcade.Tests
                 group.reviewModal = GameHolder.Modal<ReviewModal>(group);
                 group.reviewRequestModal = GameHolder.Modal<ReviewRequestModal>(group);
                 group.feedbackRequestModal = GameHolder.Modal<FeedbackRequestModal>(group);
-                more.Get<ReviewHandler>().maxGameBootCount = 1;
+                var review = more.Get<ReviewHandler>();
+                review.maxGameBootCount = accept ? 1 : 5;   // declining, the nag comes from a machine use instead
+                review.willCheckMachineUse = true; review.maxMachineUseCount = 1;
             });
+            if (!accept) EventManager.Instance.TriggerEvent(new OnExitGameMachineEvent());
             Assert.True(GameHolder.Shown(group.reviewModal));
             Assert.Equal(0, h.Save.BootCount);
             if (accept) group.reviewModal.Confirm(); else group.reviewModal.Cancel();

@@ -195,8 +195,11 @@ namespace PocketArcade.Tests
             Assert.Equal(4, loaded.GetPowerUp((PowerupType)0));
             Assert.Equal(6, loaded.GetPowerUp((PowerupType)1));
             Assert.NotNull(loaded.FoodCraneItems);
-            Assert.Equal("5", loaded.DataModelVersion);
+            Assert.Equal("6", loaded.DataModelVersion);
             Assert.Equal(new DateTime(2021, 6, 1), loaded.DataTimestamp); // the time it was saved with
+            loaded.FoodCraneItems.Add(new ItemSpawnData("duck", Vector3.one, Quaternion.identity));
+            DataManager.Instance.Save(0, loaded);   // a save of this model keeps its food crane items
+            Assert.Single(((PlayerData)DataManager.Instance.Load(0)).FoodCraneItems);
         }
 
         // Job 4

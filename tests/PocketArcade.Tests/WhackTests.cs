@@ -224,6 +224,10 @@ namespace PocketArcade.Tests
 
             Assert.True(Engine.RunUntil(() => rounds.Round == 2, 3f));
             Assert.False(machine.powerupHandler.IsPowerupActivated(PowerupType.AW_LuckyWhacker));
+            UnityEngine.Object.Destroy(powerup[PowerupType.AW_MightyMallet].gameObject);
+            Engine.Step();                           // a destroyed button no longer follows the count
+            h.Get<PowerupManager>().SetPowerup(PowerupType.AW_MightyMallet, 4);
+            Assert.Equal("0", powerup[PowerupType.AW_MightyMallet].quantity.countText.text);
         }
 
         // Job 4: no stock: the no-power-up warning pauses the machine (the delegate then refuses), closing it resumes

@@ -30,8 +30,8 @@ public abstract class Device {
     }
 
     public static AspectRatio RatioForSize(float width, float height) {
-        float longEdge = Mathf.Max(Screen.width, Screen.height);
-        float shortEdge = Mathf.Min(Screen.width, Screen.height);
+        float longEdge = Mathf.Max(width, height);
+        float shortEdge = Mathf.Min(width, height);
         float actualAspectRatio = longEdge / shortEdge;
         return AspectRatioForRatio(actualAspectRatio);
     }

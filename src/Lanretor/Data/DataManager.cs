@@ -14,7 +14,7 @@ namespace Lanretor.Data
 	public class DataManager : SingletonBehaviour<DataManager>
 	{
 		// The data model this build writes; PostDeserialize brings older saves to it
-		public string dataModelVersion = "5";
+		public string dataModelVersion = "6";
 
 		private Dictionary<int, PlayFabData> _saveData = new Dictionary<int, PlayFabData>();
 
