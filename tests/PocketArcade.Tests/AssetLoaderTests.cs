@@ -51,6 +51,11 @@ namespace PocketArcade.Tests
 
             loader.LoadAssetBundle("ui", answered.Add);
             Assert.Equal(3, answered.Count);
+            WriteBundle("fx.@4x"); // the same asset names as "ui"; "none" has no file
+            loader.LoadAssetBundle("none", answered.Add);
+            loader.LoadAssetBundle("fx", answered.Add);
+            Assert.True(Engine.RunUntil(() => answered.Count == 4, 1f));
+            Assert.Equal("fx", answered[3]);
 
             loader.StartCoroutine(loader.Purge());
             Engine.Step();
@@ -114,6 +119,12 @@ namespace PocketArcade.Tests
             materials.ReplaceAssets(() => ended++);
             particles.ReplaceAssets(() => ended++);
             Assert.True(Engine.RunUntil(() => ended == 3, 1f));
+            WriteBundle("fx.@4x");
+            sprites.targets.Add(new AssetPlacerItem { assetBundleName = "fx", assetName = "logo", target = spriteTarget });
+            sprites.ReplaceAssets(() => ended++); // "ui" is loaded, "fx" not yet: one end, after both
+            Assert.Equal(3, ended);
+            Engine.Run(0.5f);
+            Assert.Equal(4, ended);
 
             Assert.Equal("logo", imageTarget.GetComponent<Image>().sprite.name);
             Assert.Equal("logo", spriteTarget.GetComponent<SpriteRenderer>().sprite.name);

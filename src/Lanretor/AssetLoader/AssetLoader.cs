@@ -22,7 +22,7 @@ public class ManagedAssetCollection {
     }
 
     public void AddManagedAsset(string key, ManagedAsset asset) {
-        assets.Add(key, asset);
+        assets[key] = asset;
     }
 
     public bool Contains(string key) {

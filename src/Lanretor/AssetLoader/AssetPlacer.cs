@@ -44,7 +44,7 @@ public class AssetPlacer : MonoBehaviour {
 	}
 
     public void ReplaceAssets(System.Action endEvent = null) {
-        count = 0;
+        count = targets.Count;
         assetTable.Clear();
         this.endEvent = endEvent;
         foreach (AssetPlacerItem item in targets) {
@@ -58,7 +58,6 @@ public class AssetPlacer : MonoBehaviour {
             }
 
             value.Add(item);
-            count++;
 
             AssetLoader.Instance.LoadAssetBundle(item.assetBundleName, OnAssetBundleLoad);
         }

@@ -40,10 +40,12 @@ public class AssetTaskList<T> where T : AssetTaskObject {
             yield return download;
             firstObject.bundle = download.assetBundle;
 			
-            firstObject.DidFinishLoad();
-            loadedBundlenames.Add(bundleName);
+            if (firstObject.bundle != null) {
+                loadedBundlenames.Add(bundleName);
+                firstObject.DidFinishLoad();
 			
-            download.assetBundle.Unload(false);
+                download.assetBundle.Unload(false);
+            }
             download.Dispose();
             queue.RemoveAt(0);
             yield return null;
