@@ -49,6 +49,7 @@ namespace PocketArcade.Tests
             fm.Init(m => seen.Add("init callback"));
             Engine.Step(2);
             fm.Init(m => seen.Add("again"));
+            Assert.False(fm.HasReadPermissions || fm.HasPermission("email")); // no one logged in
             pm.LogIn();
             Assert.True(Engine.RunUntil(() => pm.IsLoggedIn, 5f));
             string device = pm.PlayFabId;
@@ -72,7 +73,7 @@ namespace PocketArcade.Tests
             Assert.True(Engine.RunUntil(() => seen.Contains("out callback"), 5f));
             Assert.True(Engine.RunUntil(() => pm.IsLoggedIn && pm.PlayFabId != device, 5f)); // the device was unlinked: a new device account
             Assert.Equal("", pm.FacebookId);
-            Assert.Equal(new[] { "init", "init callback", "read cancelled", "read error callback", "publish failed: denied", "read", "read callback", "publish", "publish callback", "out", "out callback" }, seen);
+            Assert.Equal(new[] { "init", "init callback", "again", "read cancelled", "read error callback", "publish failed: denied", "read", "read callback", "publish", "publish callback", "out", "out callback" }, seen);
         }
 
         [Fact]

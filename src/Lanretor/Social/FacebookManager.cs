@@ -141,6 +141,9 @@ namespace Lanretor.Social
 		}
 
 		public bool HasPermission(string permission) {
+			if(AccessToken.CurrentAccessToken == null) {
+				return false;
+			}
 			foreach(string p in AccessToken.CurrentAccessToken.Permissions) {
 				if(permission == p) {
 					return true;
@@ -178,6 +181,10 @@ namespace Lanretor.Social
 			else {
 				Print("Facebook SDK already initialized.");
 				FB.ActivateApp();
+
+				if(callback != null) {
+					callback(this);
+				}
 			}
 		}
 
