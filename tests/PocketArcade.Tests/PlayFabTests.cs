@@ -173,6 +173,10 @@ namespace PocketArcade.Tests
             Assert.False(b.Equals(records));
             b.IngestUserData(records);
             Assert.True(b.Equals(records));
+            var demo = new SaveDataDemo();
+            var part = demo.GetUserData().ToDictionary(p => p.Key, p => new UserDataRecord { Value = p.Value });
+            part.Remove("Settings");
+            Assert.False(demo.Equals(part)); // the cloud lacks a value
             Assert.Equal((7, 2, true, 3, 99), (b.Coins, b.DailiesEarned, b.HasPurchasedInApp, b.GetPowerUp(PowerupType.HH_BigHoop), b.GetStat("HH_Max_Score")));
             Assert.Equal(2, b.CollectedPrizes.Single(p => p.Key == "duck").Qty);
             Assert.Equal(RewardState.Claimed, b.GetGameReward(RewardType.WatchAd));
@@ -213,6 +217,7 @@ namespace PocketArcade.Tests
             Assert.True(Engine.RunUntil(() => submitted, 5f));
             Assert.Equal(new[] { 800, 700, 600, 200, 100, 50 }, Featured());
             Assert.Equal(new[] { 300, 200 }, Wait<List<PlayerLeaderboardEntry>>(done => pm.FetchLeaderboardScores("Hoop", false, 5, 2, (m, e) => done(e))).Select(e => e.StatValue));
+            Assert.EndsWith("does not have Facebook Info", Wait<string>(done => pm.FetchLeaderboardFeaturedFacebookScores("Hoop", null, (m, e) => done(e)))); // a player without Facebook
         }
 
         [Fact]
@@ -258,6 +263,9 @@ namespace PocketArcade.Tests
             Assert.Equal("Fay", Wait<string>(done => pm.FetchProfileName(friend, (m, n) => done(n))));
             Assert.Equal(20, Wait<Texture2D>(done => pm.FetchProfilePicture(pm.PlayFabId, 20, 10, (m, t) => done(t))).width);
             Assert.Equal("Could not find friend account info", Wait<string>(done => pm.FetchProfileName("NOBODY", null, (m, e) => done(e))));
+            string plain = PlayFabTitle.AddPlayer();
+            PlayFabTitle.AddFriend(pm.PlayFabId, plain);
+            Assert.EndsWith("does not have Facebook Info", Wait<string>(done => pm.FetchProfileName(plain, null, (m, e) => done(e))));
         }
 
         // Job 6

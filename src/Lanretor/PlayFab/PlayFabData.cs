@@ -103,7 +103,7 @@ namespace Lanretor.PlayFab
 		{
 			foreach (KeyValuePair<string, string> pair in GetUserData()) {
 				UserDataRecord record;
-				if (userData.TryGetValue(pair.Key, out record) && record.Value != pair.Value) {
+				if (!userData.TryGetValue(pair.Key, out record) || record.Value != pair.Value) {
 					return false;
 				}
 			}

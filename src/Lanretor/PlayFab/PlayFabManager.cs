@@ -260,6 +260,13 @@ namespace Lanretor.PlayFab
 				Print("Log in with Facebook account failed. No account tied to this Facebook account. Logging in with Device Id instead.");
 				LogInWithDeviceId();
 			}
+			else {
+				Print("Failed to log in with Facebook account: " + error.ErrorMessage);
+
+				if (_failedToLogIn != null) {
+					_failedToLogIn(this, error.ErrorMessage);
+				}
+			}
 		}
 
 		private void AddGenericID (string serviceName, string userId)
@@ -762,6 +769,10 @@ namespace Lanretor.PlayFab
 				                 (PlayFabManager m, UserAccountInfo accountInfo) => {
 					if (accountInfo.FacebookInfo == null) {
 						Print(playFabId + " does not have Facebook Info");
+
+						if (errorCallback != null) {
+							errorCallback(this, playFabId + " does not have Facebook Info");
+						}
 					}
 					else {
 						Print("Retrieved account info for: " + playFabId);
@@ -789,6 +800,10 @@ namespace Lanretor.PlayFab
 
 							if (friend.FacebookInfo == null) {
 								Print(playFabId + " does not have Facebook Info");
+
+								if (errorCallback != null) {
+									errorCallback(this, playFabId + " does not have Facebook Info");
+								}
 							}
 							else {
 								Print("Retrieved account info for: " + playFabId);
@@ -906,6 +921,10 @@ namespace Lanretor.PlayFab
 				                 (PlayFabManager m, UserAccountInfo accountInfo) => {
 					if (accountInfo.FacebookInfo == null) {
 						Print(playFabId + " does not have Facebook Info");
+
+						if (errorCallback != null) {
+							errorCallback(this, playFabId + " does not have Facebook Info");
+						}
 					}
 					else {
 						Print("Retrieved account info for: " + playFabId);
@@ -940,6 +959,10 @@ namespace Lanretor.PlayFab
 
 							if (friend.FacebookInfo == null) {
 								Print(playFabId + " does not have Facebook Info");
+
+								if (errorCallback != null) {
+									errorCallback(this, playFabId + " does not have Facebook Info");
+								}
 							}
 							else {
 								Print("Retrieved account info for: " + playFabId);
