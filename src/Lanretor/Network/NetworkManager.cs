@@ -29,6 +29,7 @@ namespace Lanretor.Network
 			else {
 				callback(www.texture);
 			}
+			www.Dispose();
 		}
 	}
 }

@@ -240,6 +240,10 @@ namespace Lanretor.PlayFab
                     }
 
                 }
+                else if (errorCallback != null)
+                {
+                    errorCallback(this, "Title data has no " + titleDataKey);
+                }
 
             }, (PlayFabManager m_lambda, string error) => {
                 _isFetching = false;
@@ -264,7 +268,7 @@ namespace Lanretor.PlayFab
                 {
                     var gameData = e as Dictionary<string, object>;
                     var game = new PlayFabMoreGamesEntry(gameData);
-                    if (game != null && !game.id.Equals(Application.bundleIdentifier))
+                    if (game != null && game.id != Application.bundleIdentifier)
                     {
                         games.Add(game);
                     }
@@ -286,6 +290,15 @@ namespace Lanretor.PlayFab
             {
                 Print("Creating icons directory");
                 System.IO.Directory.CreateDirectory(cacheDir);
+            }
+
+            if (gameEntry.iconPath == null)
+            {
+                if (errorCallback != null)
+                {
+                    errorCallback(this, "Game has no icon for this asset size");
+                }
+                return;
             }
 
             // Check cached icons
