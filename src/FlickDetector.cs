@@ -183,10 +183,10 @@ public class FlickDetector : MonoBehaviour
 
     bool IsInvalidFlick(FlickData flickData)
     {
-        bool hasMinDistance = (flickData.flickDistance < minDistance);
-        bool hasMaxTime = (flickData.flickTime > maxTime);
+        bool isTooShort = (flickData.flickDistance < minDistance);
+        bool isTooSlow = (flickData.flickTime > maxTime);
 
-        return hasMinDistance || hasMaxTime || !flickData.IsUpwardFlick;
+        return isTooShort || isTooSlow || !flickData.IsUpwardFlick;
     }
 
     void OnInputRelease(FlickData flickData, Vector3 inputPosition)
@@ -245,8 +245,8 @@ public class FlickDetector : MonoBehaviour
 
     void MoveBallTowardsTouchPosition(FlickData data)
     {
-        Vector3 newPossition = data.ApplyLimits(topLimit, bottomLimit, leftLimit, rightLimit, hud);
-        data.BallPosition = Vector3.MoveTowards(data.BallPosition, newPossition, moveSpeed * Time.deltaTime);
+        Vector3 newPosition = data.ApplyLimits(topLimit, bottomLimit, leftLimit, rightLimit, hud);
+        data.BallPosition = Vector3.MoveTowards(data.BallPosition, newPosition, moveSpeed * Time.deltaTime);
     }
 
     IEnumerator GetDelayPosition(FlickData data, Vector3 inputPosition)

@@ -164,7 +164,7 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 	public void PrintFriends () {
 		_playFabManager.FetchFriendsList (
 
-			delegate (PlayFabManager m_lambda, System.Collections.Generic.List<PlayFab.ClientModels.FriendInfo> friends) {
+			delegate (PlayFabManager _, System.Collections.Generic.List<PlayFab.ClientModels.FriendInfo> friends) {
 				foreach (var friend in friends) {
 					Print("The friend: " + friend.FriendPlayFabId);
 				}
@@ -175,7 +175,7 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 	public void PrintInvitableFriends () {
 		_facebookManager.FetchInvitableFriendsForCurrentUser (
 		
-			delegate (FacebookManager m_lambda, System.Collections.Generic.List<FacebookInvitableFriend> friends) {
+			delegate (FacebookManager _, System.Collections.Generic.List<FacebookInvitableFriend> friends) {
 				foreach (FacebookInvitableFriend friend in friends) {
 					Print ("(" + friend.id + ") " + friend.name);
 				}
@@ -185,7 +185,7 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 
 	public void PrintNews () {
 		_playFabManager.FetchNews (10, 
-			delegate (PlayFabManager m_lambda, System.Collections.Generic.List<PlayFab.ClientModels.TitleNewsItem> newsItems) {
+			delegate (PlayFabManager _, System.Collections.Generic.List<PlayFab.ClientModels.TitleNewsItem> newsItems) {
 				foreach (var news in newsItems) {
 					Print ("The title: " + news.Title);
 					Print ("The body: " + news.Body);
@@ -197,7 +197,7 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 	public void PrintTime () {
 		_playFabManager.FetchTime (
 			
-			delegate (PlayFabManager m_lambda, System.DateTime time) {
+			delegate (PlayFabManager _, System.DateTime time) {
 				Print ("The time is: " + time);
 			}, null
 		);
@@ -206,7 +206,7 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 	public void FetchMoreGames () {
 		SingletonBehaviour<PlayFabMoreGamesManager>.Instance.FetchGamesList (
 
-            delegate (PlayFabMoreGamesManager m_lambda, System.Collections.Generic.List<PlayFabMoreGamesEntry> games) {
+            delegate (PlayFabMoreGamesManager _, System.Collections.Generic.List<PlayFabMoreGamesEntry> games) {
 
 				int count = 0;
 
@@ -215,7 +215,7 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 				foreach (PlayFabMoreGamesEntry game in games) {
 	                int counter = ++count;
                     Print("The game: " + game.name);
-					SingletonBehaviour<PlayFabMoreGamesManager>.Instance.FetchIcon (game, delegate(PlayFabMoreGamesManager m_lambda2, Texture2D texture) {
+					SingletonBehaviour<PlayFabMoreGamesManager>.Instance.FetchIcon (game, delegate(PlayFabMoreGamesManager _, Texture2D texture) {
 						if (counter == 1) {
 							icon1.sprite = Sprite.Create (texture, new Rect (0.0f, 0.0f, texture.width, texture.height), new Vector2 (0.0f, 0.0f));
 						} else if (counter == 2) {
@@ -233,7 +233,7 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 	public void ShowAd () {
 
 		SingletonBehaviour<PlayFabAdManager>.Instance.FetchImageAd (
-		    delegate(PlayFabAdManager m_lambda, PlayFabImageAd imageAd) {
+		    delegate(PlayFabAdManager _, PlayFabImageAd imageAd) {
 			    Texture2D texture = imageAd.image;
 			    ad.sprite = Sprite.Create (texture, new Rect (0.0f, 0.0f, texture.width, texture.height), new Vector2 (0.0f, 0.0f));
 		    }, null
@@ -245,7 +245,7 @@ public class GameManagerDemo : BaseBehaviour, IPlayFabSyncDelegate, IPlayFabGift
 
         SingletonBehaviour<PlayFabGiftManager>.Instance.FetchClaimableGifts(
         
-            delegate(PlayFabGiftManager m_lambda, System.DateTime date, List<PlayFabGift> gifts) {
+            delegate(PlayFabGiftManager _, System.DateTime date, List<PlayFabGift> gifts) {
                 foreach (PlayFabGift gift in gifts) {
                     Print("The gift: " + gift.title);
                 }

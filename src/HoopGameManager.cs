@@ -170,9 +170,9 @@ public class HoopGameManager : PAGameScene, IContinue
 
         Grid.soundManager.PlaySFX("hh_whistle");
 
-        int totalScored = SingletonBehaviour<AccountManager>.Instance.SaveData.GetStat("HH_Max_Score");
-        totalScored = Mathf.Max(totalScored, accumulatedScore);
-        SingletonBehaviour<AccountManager>.Instance.SaveData.SetStat("HH_Max_Score", totalScored);
+        int maxScore = SingletonBehaviour<AccountManager>.Instance.SaveData.GetStat("HH_Max_Score");
+        maxScore = Mathf.Max(maxScore, accumulatedScore);
+        SingletonBehaviour<AccountManager>.Instance.SaveData.SetStat("HH_Max_Score", maxScore);
         Grid.achievementReporter.CheckStat("HH_Max_Score");
 
         int maxLevel = SingletonBehaviour<AccountManager>.Instance.SaveData.GetStat("HH_Max_Level");

@@ -19,7 +19,7 @@ public class PlayerData : PlayFabData {
 	private EncryptedInt	_coins;
 	private float			_coinRestockTimer;
 	[NonSerialized]
-	private Hashtable		_powerUpsV1;	
+	private Hashtable		_powerUpValues;	
 	[OptionalField(VersionAdded = 2)]
 	private string 			_powerupsString;
 	private	List<EncryptedInt> _powerUps; // deprecated, but kept as a serialized field so version 1 data still loads
@@ -134,14 +134,14 @@ public class PlayerData : PlayFabData {
 	// POWER UPS
 	public int GetPowerUp(PowerupType type) 
 	{
-		if(!_powerUpsV1.ContainsKey( Enum.GetName(typeof(PowerupType), type) ))
+		if(!_powerUpValues.ContainsKey( Enum.GetName(typeof(PowerupType), type) ))
 			return 0;
 		
-		return ((EncryptedInt)_powerUpsV1[ Enum.GetName(typeof(PowerupType), type) ]).Value;
+		return ((EncryptedInt)_powerUpValues[ Enum.GetName(typeof(PowerupType), type) ]).Value;
 	}
 	public void SetPowerUp(PowerupType type, int value) 
 	{
-		_powerUpsV1[ Enum.GetName(typeof(PowerupType), type) ] = new EncryptedInt(value);
+		_powerUpValues[ Enum.GetName(typeof(PowerupType), type) ] = new EncryptedInt(value);
 		NotifyPropertyChanged( MethodInfo.GetCurrentMethod().Name.Substring(4) );
 	}
 	
@@ -450,10 +450,10 @@ public class PlayerData : PlayFabData {
 		
 		_statValues = new Hashtable();
 		
-		_powerUpsV1 = new Hashtable();
+		_powerUpValues = new Hashtable();
 		string[] keyNames = Enum.GetNames(typeof(PowerupType));
 		foreach(string keyName in keyNames)
-			_powerUpsV1.Add(keyName, new EncryptedInt(0));
+			_powerUpValues.Add(keyName, new EncryptedInt(0));
 		
 		_gameRewards = new List<EncryptedInt>();
 		int rewardTypes = Enum.GetNames(typeof(RewardType)).Length;
@@ -597,7 +597,7 @@ public class PlayerData : PlayFabData {
 	{
 		Dictionary<string,int> powerUps = new Dictionary<string, int>();
 		
-		foreach(DictionaryEntry powerUp in _powerUpsV1)
+		foreach(DictionaryEntry powerUp in _powerUpValues)
 		{
 			powerUps.Add((string)powerUp.Key,((EncryptedInt)powerUp.Value).Value);
 		}
@@ -773,13 +773,13 @@ public class PlayerData : PlayFabData {
 			Dictionary<string,object> fetchedPowerUps = Json.Deserialize(powerUps.Value) as Dictionary<string, object>;
 			foreach (KeyValuePair<string,object> pair in fetchedPowerUps)
 			{
-				if(!_powerUpsV1.ContainsKey(pair.Key))
+				if(!_powerUpValues.ContainsKey(pair.Key))
 				{
 					Debug.Log("SYNC CONFLICT: " + pair.Key + "does not exist in local record!");
 					return false;
 				}
 				
-				EncryptedInt localPowerupQty = (EncryptedInt)_powerUpsV1[pair.Key];
+				EncryptedInt localPowerupQty = (EncryptedInt)_powerUpValues[pair.Key];
 				EncryptedInt fetchedPowerupQty = new EncryptedInt(Convert.ToInt32(pair.Value));
 				if(localPowerupQty.Value != fetchedPowerupQty.Value)
 				{

@@ -62,18 +62,18 @@ public class PromoHandlerDemo : BaseBehaviour, IPlayFabPromoDelegate {
 
 					foreach (string activeProduct in promoSet.activeItems) {
 
-						bool exists2 = false;
+						bool itemExists = false;
 
 						foreach (PromoItemData pid in pd.items) {
 							if (pid.productID.Equals (activeProduct)) {
-								exists2 = true;
+								itemExists = true;
 
 								//update the last shown date
 								pid.lastShownDate = currentTime.ToString ();
 							}
 						}
 
-						if (!exists2) {                            
+						if (!itemExists) {                            
 							PromoItemData pid = new PromoItemData();
 							pid.productID = activeProduct;
 							pid.lastShownDate = currentTime.ToString();
@@ -148,11 +148,11 @@ public class PromoHandlerDemo : BaseBehaviour, IPlayFabPromoDelegate {
 
 				foreach (string purchaseDate in promoSetData.purchaseDates) {
 
-					DateTime a = DateTime.Parse(purchaseDate);
+					DateTime parsedDate = DateTime.Parse(purchaseDate);
 
-					Print("Parsed: " + a);
+					Print("Parsed: " + parsedDate);
 
-					if (a >= startDate && a <= endDate) {
+					if (parsedDate >= startDate && parsedDate <= endDate) {
 						count ++;
 					}
 				}

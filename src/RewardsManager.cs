@@ -319,8 +319,8 @@ public class RewardsManager : MonoBehaviour
                 int powerupQty = bundleReward.bundle.rightItems[0].quantity;
                 do
                 {
-                    int getNum = Mathf.Min(10, powerupQty);
-                    int powerupQuantity = UnityEngine.Random.Range(1, getNum);
+                    int maxQuantity = Mathf.Min(10, powerupQty);
+                    int powerupQuantity = UnityEngine.Random.Range(1, maxQuantity);
 
                     PowerupType randomPowerupType = Grid.powerupManager.RandomPowerup();
                     PowerupRewardData powerupReward = GetRewardForPowerup(randomPowerupType);

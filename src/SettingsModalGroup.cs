@@ -16,8 +16,8 @@ public class SettingsModalGroup : ModalGroup
         removeAdsModal.OnShow += OnRemoveAdsModalShow;
         removeAdsModal.OnClose += OnRemoveAdsModalClose;
 
-        languageModal.OnShow += OnLangaugeModalShow;
-        languageModal.OnClose += OnLangaugeModalClose;
+        languageModal.OnShow += OnLanguageModalShow;
+        languageModal.OnClose += OnLanguageModalClose;
 
         confirmationModal.OnShow += OnConfirmationModalShow;
         confirmationModal.OnClose += OnConfirmationModalClose;
@@ -55,12 +55,12 @@ public class SettingsModalGroup : ModalGroup
         settingsModal.ToggleRestorePurchases();
     }
 
-    private void OnLangaugeModalShow()
+    private void OnLanguageModalShow()
     {
         QueueModal(languageModal);
     }
 
-    private void OnLangaugeModalClose()
+    private void OnLanguageModalClose()
     {
         DequeueModal();
     }

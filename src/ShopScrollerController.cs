@@ -116,9 +116,9 @@ public class ShopScrollerController : MonoBehaviour, IEnhancedScrollerDelegate
                         memPromoCellView.SetData(singleShopRow);
                         return memPromoCellView;
                     case SingleRowType.Powerup:
-                        PowerupCellView PowerupCellView = scroller.GetCellView(shopPowerupCellViewPrefab) as PowerupCellView;
-                        PowerupCellView.SetData(singleShopRow);
-                        return PowerupCellView;
+                        PowerupCellView powerupCellView = scroller.GetCellView(shopPowerupCellViewPrefab) as PowerupCellView;
+                        powerupCellView.SetData(singleShopRow);
+                        return powerupCellView;
                 }
                 break;
 

@@ -291,12 +291,12 @@ public class Whackamole : MonoBehaviour, ILife, IWhackamolePowerupHandler
 
     private LuckyWhackerChance GetLuckyWhackerChance()
     {
-        float luckyWhackerChance = 0f;
+        float totalChance = 0f;
         foreach( LuckyWhackerChance chance in luckyWhackerProb) {
-            luckyWhackerChance += chance.percentChance;
+            totalChance += chance.percentChance;
         }
         
-        float value = UnityEngine.Random.value * luckyWhackerChance;
+        float value = UnityEngine.Random.value * totalChance;
         foreach( LuckyWhackerChance chance in luckyWhackerProb) {
             if (value <= chance.percentChance) {
                 return chance;
