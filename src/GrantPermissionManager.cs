@@ -25,8 +25,7 @@ public class GrantPermissionManager : MonoBehaviour
     NoodlePermissionGranter.NoodleAndroidPermission writePermission;
     public bool HasWritePermission()
     {
-		bool hasPermission = NoodlePermissionGranter.CheckPermission(writePermission);
-        return hasPermission;
+		return NoodlePermissionGranter.CheckPermission(writePermission);
     }
 
 	public void RequestPermission()
@@ -38,9 +37,7 @@ public class GrantPermissionManager : MonoBehaviour
 
 	public void DeviceRequestPermission()
     {
-		bool canShowRationale = NoodlePermissionGranter.CanShowRationale(writePermission);
-
-		if (canShowRationale) {
+		if (NoodlePermissionGranter.CanShowRationale(writePermission)) {
 			NoodlePermissionGranter.GrantPermission(writePermission);
 		} else {
 			NoodlePermissionGranter.RedirectToAppSettings();

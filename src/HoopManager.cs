@@ -32,7 +32,7 @@ public class HoopManager:MonoBehaviour
 	{
 		_start = false;
 		_goMove = true;
-		hoop.localPosition = new Vector3(0, hoop.localPosition.y, hoop.localPosition.z);
+		hoop.localPosition = new Vector3(_center, hoop.localPosition.y, hoop.localPosition.z);
 	}
 
 	void Start()

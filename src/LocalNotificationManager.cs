@@ -110,8 +110,7 @@ public class LocalNotificationManager : MonoBehaviour
 
 	private string GetNotificationTitle(NotificationType notificationType)
 	{
-		string title = "Pocket Arcade";
-		return title;
+		return "Pocket Arcade";
 	}
 
 	private string GetNotificationMessage(NotificationType notificationType)

@@ -186,7 +186,7 @@ public class SaveDataDemo : PlayFabData {
 		int powerUpIndex = 0;
 
 		foreach (EncryptedInt powerUp in _powerUps) {			
-			data.Add(System.Convert.ToString(powerUpIndex), (int)powerUp.Value);
+			data.Add(System.Convert.ToString(powerUpIndex), powerUp.Value);
 			powerUpIndex += 1;
 		}
         

@@ -10,15 +10,15 @@ public class TransformPair
 
 	public TransformPair(Vector3 position, Quaternion rotation)
 	{
-		this.position = (SerializableVector3)position;
-		this.rotation = (SerializableQuaternion)rotation;
+		this.position = position;
+		this.rotation = rotation;
 	}
 
 	public Vector3 Position 
 	{ 
 		get
 		{ 
-			return (Vector3)this.position;
+			return this.position;
 		}
 	}
 
@@ -26,7 +26,7 @@ public class TransformPair
 	{ 
 		get
 		{ 
-			return (Quaternion)this.rotation;
+			return this.rotation;
 		}
 	}
 }

@@ -226,7 +226,7 @@ public class Whackamole : MonoBehaviour, ILife, IWhackamolePowerupHandler
     
     private void SpawnXMarkAtPosition(Vector3 position)
     {
-        GameObject xMark = Instantiate(this.xMark, new Vector3(position.x, 2.35f, position.z+0.25f), Quaternion.identity) as GameObject;
+        GameObject xMark = Instantiate(this.xMark, new Vector3(position.x, 2.35f, position.z+0.25f), Quaternion.identity);
     }
     
     public void OnBeforeReturnPopper(Popper popper)
@@ -315,7 +315,7 @@ public class Whackamole : MonoBehaviour, ILife, IWhackamolePowerupHandler
             
             Grid.coinManager.AddCoin(bonus, true);
             whackamoleManager.EarnCoin(bonus);
-            GameObject banner = (GameObject)Instantiate(coinBannerPrefab);
+            GameObject banner = Instantiate(coinBannerPrefab);
                 
             banner.GetComponent<CoinBanner>().EarnBigAt(bannerParent, mole.transform.position, Quaternion.identity, Vector3.one, bonus);
             banner.transform.localRotation = Quaternion.identity;

@@ -46,21 +46,18 @@ public class WhackamolePrizeManager : MonoBehaviour {
     // Get single coins
     private PrizeItem GetSingleCoinPrize()
     {
-        PrizeItem prize = prizeList.Find(x => x.key == "Coin");
-        return prize;
+        return prizeList.Find(x => x.key == "Coin");
     }
     
     // Get coin stacks
     private PrizeItem GetCoinStackPrize()
     {
-        PrizeItem prize = prizeList.Find(x => x.key == "CoinStack");
-        return prize;
+        return prizeList.Find(x => x.key == "CoinStack");
     }
     
     // Get prize
     private PrizeItem GetPrize()
     {
-        PrizeItem prize = prizeList[UnityEngine.Random.Range(0, prizeList.Count)];
-        return prize;
+        return prizeList[UnityEngine.Random.Range(0, prizeList.Count)];
     }
 }
