@@ -143,15 +143,15 @@ public class AssetTaskObject {
     }
 
     public void AddFile(string fileToLoad, Action <UnityEngine.Object> callback, Type targetType) {
-        LoadFileData name = DataForFile(fileToLoad);
-        if (name != null) {
-            name.DidLoadObject += callback;
+        LoadFileData fileData = DataForFile(fileToLoad);
+        if (fileData != null) {
+            fileData.DidLoadObject += callback;
         } else {
-            name = new LoadFileData();
-            name.filename = fileToLoad;
-            name.DidLoadObject += callback;
-            name.type = targetType;
-            files.Add(name);
+            fileData = new LoadFileData();
+            fileData.filename = fileToLoad;
+            fileData.DidLoadObject += callback;
+            fileData.type = targetType;
+            files.Add(fileData);
         }
 
     }

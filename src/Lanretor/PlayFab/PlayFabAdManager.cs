@@ -18,10 +18,10 @@ namespace Lanretor.PlayFab
 		public void FetchImageAd (Action<PlayFabAdManager, PlayFabImageAd> resultCallback, Action<PlayFabAdManager, string> errorCallback) {
 			PlayFabManager playFabManager = PlayFabManager.Instance;
 
-			playFabManager.FetchTime((m_lambda, time) => {
+			playFabManager.FetchTime((_, time) => {
 				DateTime currentDate = time.ToLocalTime();
 
-				playFabManager.FetchTitleData(new List<string> { titleDataKey }, (m_lambda2, data) => {
+				playFabManager.FetchTitleData(new List<string> { titleDataKey }, (_, data) => {
 					List<PlayFabImageAd> ads = new List<PlayFabImageAd>();
 					int totalWeight = 0;
 					string jsonData;
@@ -55,22 +55,22 @@ namespace Lanretor.PlayFab
 					}
 
 					Print("Showing image ad: " + selected.id);
-					playFabManager.FetchImageContent(selected.imagePath, (m_lambda3, texture) => {
+					playFabManager.FetchImageContent(selected.imagePath, (_, texture) => {
 						selected.image = texture;
 						if (resultCallback != null) {
 							resultCallback(this, selected);
 						}
-					}, (m_lambda3, error) => {
+					}, (_, error) => {
 						if (errorCallback != null) {
 							errorCallback(this, error);
 						}
 					});
-				}, (m_lambda2, error) => {
+				}, (_, error) => {
 					if (errorCallback != null) {
 						errorCallback(this, error);
 					}
 				});
-			}, (m_lambda, error) => {
+			}, (_, error) => {
 				if (errorCallback != null) {
 					errorCallback(this, error);
 				}

@@ -78,12 +78,12 @@ namespace Lanretor.PlayFab
 				
 				Dictionary<string, object> senderDict = sender_obj as Dictionary<string, object>;
 				
-				object x_obj;
-				if (senderDict.TryGetValue(deviceLanguage, out x_obj)) {
-					sender = (string)x_obj;
+				object s_obj;
+				if (senderDict.TryGetValue(deviceLanguage, out s_obj)) {
+					sender = (string)s_obj;
 				}
-				else if (senderDict.TryGetValue("default", out x_obj)) {
-					sender = (string)x_obj;
+				else if (senderDict.TryGetValue("default", out s_obj)) {
+					sender = (string)s_obj;
 				}
 				
 			}

@@ -88,7 +88,7 @@ namespace Lanretor.PlayFab
 			_isFetching = true;
 
 			// Fetch the time
-			_playFabManager.FetchTime((m_lambda, time) => {
+			_playFabManager.FetchTime((_, time) => {
 
 				DateTime currentDate = time.ToLocalTime();
 				double dt = (currentDate - lastUpdateTime).TotalSeconds;
@@ -136,7 +136,7 @@ namespace Lanretor.PlayFab
 					// Fetch title data
 					Print("Fetching new gift configuration");
 					_playFabManager.FetchTitleData(new List<string> { titleDataKey },
-						(m_lambda2, data) => {
+						(_, data) => {
 							this.lastUpdateTime = currentDate;
 
 							string jsonData;
@@ -161,7 +161,7 @@ namespace Lanretor.PlayFab
 								}
 							}
 						},
-						(m_lambda2, error) => {
+						(_, error) => {
 							Print("Error while fetching title data for gifts: " + error);
 							_isFetching = false;
 							if (errorCallback != null) {
@@ -173,7 +173,7 @@ namespace Lanretor.PlayFab
 				}
 
 			},
-			(m_lambda, error) => {
+			(_, error) => {
 				Print("Error while fetching time for gift items: " + error);
 				_isFetching = false;
 				if (errorCallback != null) {

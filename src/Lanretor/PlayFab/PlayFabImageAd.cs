@@ -44,12 +44,12 @@ namespace Lanretor.PlayFab
 			// Image
 			object image_obj;
 			if (data.TryGetValue("image", out image_obj)) {
-				int width = Config.SharedConfiguration.Instance.AssetSize;
-				string widthStr = width.ToString() + "x";
+				int assetSize = Config.SharedConfiguration.Instance.AssetSize;
+				string sizeKey = assetSize.ToString() + "x";
 				
 				Dictionary<string, object> imageData = image_obj as Dictionary<string, object>;
 				object selected_obj;
-				if (imageData.TryGetValue(widthStr, out selected_obj)) {
+				if (imageData.TryGetValue(sizeKey, out selected_obj)) {
 					imagePath = (string)selected_obj;
 				}
 			}

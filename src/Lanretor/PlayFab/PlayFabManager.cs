@@ -118,7 +118,7 @@ namespace Lanretor.PlayFab
 			}
 		}
 
-		private void OnFacebookLogOut (FacebookManager fFacebookManager)
+		private void OnFacebookLogOut (FacebookManager manager)
 		{
 			if (!FB.IsLoggedIn) {
 				_facebookId = string.Empty;

@@ -66,10 +66,10 @@ namespace Lanretor.PlayFab
                 var assetSize = SharedConfiguration.Instance.AssetSize;
                 var iconSize = assetSize.ToString() + "x";
                 var icons = element as Dictionary<string, object>;
-                object icon;
-                if (icons.TryGetValue(iconSize, out icon))
+                object iconElement;
+                if (icons.TryGetValue(iconSize, out iconElement))
                 {
-                    iconPath = (string)icon;
+                    iconPath = (string)iconElement;
                 }
             }
         }
@@ -180,12 +180,12 @@ namespace Lanretor.PlayFab
                 var creationTime = System.IO.File.GetCreationTime(cachePath);
                 if ((currentTime - creationTime).TotalSeconds < dataCacheDuration)
                 {
-                    var bytes = (string)FileHelper.LoadBinaryData(DirectoryType.TemporaryCache, cacheDirectory, configFileName);
-                    if (!string.IsNullOrEmpty(bytes))
+                    var jsonString = (string)FileHelper.LoadBinaryData(DirectoryType.TemporaryCache, cacheDirectory, configFileName);
+                    if (!string.IsNullOrEmpty(jsonString))
                     {
                         _isFetching = false;
                         lastUpdateTime = creationTime;
-                        IngestMoreGamesData(bytes);
+                        IngestMoreGamesData(jsonString);
                         Print("Found cached more games data");
                         if (resultCallback != null)
                         {
@@ -222,7 +222,7 @@ namespace Lanretor.PlayFab
             Print("Fetching new more games data");
             _playFabManager.FetchTitleData(new List<string>() {
                 titleDataKey
-            }, (PlayFabManager m_lambda, Dictionary<string, string> data) => {
+            }, (PlayFabManager _, Dictionary<string, string> data) => {
 
                 _isFetching = false;
                 lastUpdateTime = currentTime;
@@ -245,7 +245,7 @@ namespace Lanretor.PlayFab
                     errorCallback(this, "Title data has no " + titleDataKey);
                 }
 
-            }, (PlayFabManager m_lambda, string error) => {
+            }, (PlayFabManager _, string error) => {
                 _isFetching = false;
                 if (errorCallback != null)
                 {
@@ -334,14 +334,14 @@ namespace Lanretor.PlayFab
 
             if (string.IsNullOrEmpty(cdn))
             {
-                _playFabManager.FetchImageContent(gameEntry.iconPath, (PlayFabManager m_lambda, Texture2D texture) => {
+                _playFabManager.FetchImageContent(gameEntry.iconPath, (PlayFabManager _, Texture2D texture) => {
                     gameEntry.icon = texture;
                     System.IO.File.WriteAllBytes(cachePath, texture.EncodeToPNG());
                     if (resultCallback != null)
                     {
                         resultCallback(this, texture);
                     }
-                }, (PlayFabManager m_lambda, string error) => {
+                }, (PlayFabManager _, string error) => {
                     if (errorCallback != null)
                     {
                         errorCallback(this, error);

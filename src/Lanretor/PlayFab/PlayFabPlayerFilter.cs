@@ -6,7 +6,7 @@ namespace Lanretor.PlayFab
 {
     public static class PlayFabPlayerFilterExtensions
     {
-        public static PlayFabPlayerFilterType ToPlayerFabPlayerFilterType(this string str)
+        public static PlayFabPlayerFilterType ToPlayFabPlayerFilterType(this string str)
         {
             switch (str)
             {
@@ -63,7 +63,7 @@ namespace Lanretor.PlayFab
             if (data.TryGetValue("type", out element))
             {
                 string typeStr = element.ToString();
-                type = typeStr.ToPlayerFabPlayerFilterType();
+                type = typeStr.ToPlayFabPlayerFilterType();
             }
 
             // Parse Rule

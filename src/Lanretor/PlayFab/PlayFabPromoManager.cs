@@ -29,10 +29,10 @@ namespace Lanretor.PlayFab
 		public void FetchPromoItems (Action<PlayFabPromoManager, DateTime, List<PlayFabPromoItemSet>> resultCallback, Action<PlayFabPromoManager, string> errorCallback) {
 			PlayFabManager playFabManager = PlayFabManager.Instance;
 
-			playFabManager.FetchTime((m_lambda, time) => {
+			playFabManager.FetchTime((_, time) => {
 				DateTime currentDate = time.ToLocalTime();
 
-				playFabManager.FetchTitleData(new List<string> { itemsTitleDataKey, setsTitleDataKey }, (m_lambda2, data) => {
+				playFabManager.FetchTitleData(new List<string> { itemsTitleDataKey, setsTitleDataKey }, (_, data) => {
 					string itemsJson, setsJson;
 					if (!data.TryGetValue(itemsTitleDataKey, out itemsJson) || !data.TryGetValue(setsTitleDataKey, out setsJson)) {
 						Print("Error parsing promo data.");
@@ -60,13 +60,13 @@ namespace Lanretor.PlayFab
 					if (resultCallback != null) {
 						resultCallback(this, currentDate, activeSets);
 					}
-				}, (m_lambda2, error) => {
+				}, (_, error) => {
 					Print("Error while fetching title data for promos: " + error);
 					if (errorCallback != null) {
 						errorCallback(this, error);
 					}
 				});
-			}, (m_lambda, error) => {
+			}, (_, error) => {
 				Print("Error while fetching time for promo items: " + error);
 				if (errorCallback != null) {
 					errorCallback(this, error);

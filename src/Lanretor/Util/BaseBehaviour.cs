@@ -14,16 +14,16 @@ namespace Lanretor.Util
         /// </summary>
         public GameObject CreateChildIfNotExists(string name)
         {
-            Transform _child = transform.Find(name);
-            if (_child == null)
+            Transform child = transform.Find(name);
+            if (child == null)
             {
-                GameObject _parent = new GameObject(name);
-                _parent.transform.parent = transform;
-                return _parent;
+                GameObject newChild = new GameObject(name);
+                newChild.transform.parent = transform;
+                return newChild;
             }
             else
             {
-                return _child.gameObject;
+                return child.gameObject;
             }
         }
 
