@@ -31,7 +31,7 @@ public class AssetTaskList<T> where T : AssetTaskObject {
 
     private IEnumerator LoadAsset() {
         while (queue.Count > 0) {
-            AssetTaskObject firstObject = (AssetTaskObject) queue[0];
+            AssetTaskObject firstObject = queue[0];
 			
             string bundleName = firstObject.Bundlename;
             string bundleFullName = PathNameToBundle(bundleName);

@@ -236,8 +236,7 @@ namespace Lanretor.PlayFab
 				Print("required filters: " + requiredFilters);
 
 				if (requiredFilters > 0) {
-					int unresolvedFilters = gift.filters.Count;
-					int remainingFilters = unresolvedFilters;
+					int remainingFilters = gift.filters.Count;
 					int passedFilters = 0;
 
 					foreach (PlayFabPlayerFilter filter in gift.filters) {
